@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class SoundManager : MonoBehaviour
+{
+    public static SoundManager instance;
+    public AudioSource musicSource;
+    public AudioSource soundSource;
+    public AudioClip[] clip;
+
+    void Awake()
+    {
+        instance = this;
+    }
+    void Start()
+    {
+      
+    }
+
+    void Update()
+    {
+        
+    }
+    public void PlayMusic()
+    {
+        musicSource.Play();
+    }
+    /// <summary>
+    /// Does nothing when sound is muted. While the loading window is open, only clip 7 is still
+    /// played.
+    /// </summary>
+    public void PlaySound(int num,float scale =1)
+    {
+        if(PlayerData.instance.cData.muteSound)
+        {
+            return;
+        }
+        if (num != 7)
+        {
+            if (PopupManager.instance.loadingWindow.activeSelf)
+                return;
+        }
+        soundSource.PlayOneShot(clip[num],scale);
+    }
+}
