@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Advertisements;
 using ObraTix;
+using Random = UnityEngine.Random;
 
 public class AdsManager : MonoBehaviour
 {

@@ -55,3 +55,40 @@ public class CustomizeOption
     public CustomizeSkill skill;
     public double skillValue;
 }
+
+/// <summary>
+/// The effect a customize option gives (CustomizeOption.skill, PartsSkillDetail.skill).
+/// </summary>
+public enum CustomizeSkill
+{
+    없음,
+    전체데미지,
+    탭데미지,
+    해당피규어데미지,
+    피규어데미지,
+    치명타확률,
+    치명타데미지,
+    골렘드롭코인,
+    고양이드롭코인,
+    고양이출현확률,
+    랜덤보석드롭확률,
+    전체드롭코인,
+    피규어데미지전환,
+    최종데미지,
+    최종데미지_누적
+}
+
+/// <summary>
+/// What unlocks a customize option (CustomizeOption.quest, checked against questValue).
+/// </summary>
+public enum CustomizeQuest
+{
+    없음,
+    광고횟수,
+    다이아,
+    스테이지클리어,
+    포맷횟수,
+    이벤트,
+    퍼즐,
+    설날이벤트
+}

@@ -122,3 +122,13 @@ public class DropItem : MonoBehaviour
         });
     }
 }
+
+/// <summary>
+/// What a drop adds when it is collected: coins, gems (gam) or hammers.
+/// </summary>
+public enum ItemType
+{
+    coin,
+    gam,
+    hammer
+}

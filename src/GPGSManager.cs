@@ -96,7 +96,7 @@ public class GPGSManager : MonoBehaviour
         });
     }
 
-    public void SetRanking(int score, int num)
+    public void SetRanking(int score, int num = 0)
     {
         // 랭킹점수 등록
         Social.ReportScore(score, ranking_string[num], (bool success) =>

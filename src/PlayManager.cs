@@ -829,13 +829,10 @@ public class PlayManager : MonoBehaviour
         double val = 0;
         for (int i = 0; i < CustomizeManager.instance.list[num].customize_option.Count; i++)
         {
-            // This is meant to return the best owned option in the category. The comparison checks
-            // the raw skillValue against val, which was already scaled by 0.01, so once any value
-            // is set, any larger raw value replaces it. The result is the last owned option whose
-            // raw value beats the running scaled value.
+            // Returns the best owned option in the category, scaled by 0.01.
             if (PlayerData.instance.cData.customize[num].isGet[i] == true)
             {
-                if (CustomizeManager.instance.list[num].customize_option[i].skillValue > val)
+                if (CustomizeManager.instance.list[num].customize_option[i].skillValue * 0.01 > val)
                 { 
                     val = CustomizeManager.instance.list[num].customize_option[i].skillValue * 0.01;
                 }

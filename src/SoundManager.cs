@@ -7,6 +7,16 @@ public class SoundManager : MonoBehaviour
     public AudioSource soundSource;
     public AudioClip[] clip;
 
+    /// <summary>
+    /// Named indexes into clip. PlaySound lets only START (clip 7) through while the loading
+    /// window is open; POPUP is clip 2, an index no numbered PlaySound call uses.
+    /// </summary>
+    public enum SOUND
+    {
+        POPUP = 2,
+        START = 7
+    }
+
     void Awake()
     {
         instance = this;
