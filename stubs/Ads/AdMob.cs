@@ -140,7 +140,7 @@ namespace GoogleMobileAds.Api
 
 	public class RewardBasedVideoAd
 	{
-		static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
+		static RewardBasedVideoAd instance = new RewardBasedVideoAd();
 
 		bool loaded;
 
@@ -159,6 +159,12 @@ namespace GoogleMobileAds.Api
 
 		private RewardBasedVideoAd()
 		{
+		}
+
+		// A new start has a new plugin object, with no handlers.
+		internal static void Restart()
+		{
+			instance = new RewardBasedVideoAd();
 		}
 
 		public void LoadAd(AdRequest request, string adUnitId)

@@ -17,6 +17,13 @@ public static class Vungle
 	// Test-facing record: the placement ids of every ad played, in order.
 	public static readonly List<string> Played = new List<string>();
 
+	// A new start has no handlers and no ad loaded.
+	internal static void Restart()
+	{
+		onAdFinishedEvent = null;
+		loaded.Clear();
+	}
+
 	public static void init(string appId, string[] placementIds)
 	{
 		UnityEngine.Debug.Log("Vungle stand-in: initialized (" + appId + ")");

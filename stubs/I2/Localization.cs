@@ -13,6 +13,12 @@ namespace I2.Loc
     {
         static string current;
 
+        // A new start reads the chosen language from PlayerPrefs again.
+        internal static void Restart()
+        {
+            current = null;
+        }
+
         public static string CurrentLanguage
         {
             get { return current ?? (current = PlayerPrefs.GetString("I2 Language", ScriptLocalization.Languages[0])); }

@@ -41,6 +41,12 @@ namespace UnityEngine
 		public static int AchievementsUIShown { get; private set; }
 		public static int LeaderboardUIShown { get; private set; }
 
+		// A new start has no signed-in user until a platform is activated.
+		internal static void Restart()
+		{
+			user = new NoLocalUser();
+		}
+
 		public static ILocalUser localUser
 		{
 			get { return user; }

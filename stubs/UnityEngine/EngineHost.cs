@@ -55,6 +55,12 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> Roots { get { return roots.ToList(); } }
 
+        /// <summary>The components an object holds (GetComponent would add a missing stand-in one).</summary>
+        public static IEnumerable<Component> Components(GameObject go)
+        {
+            return go.components.ToList();
+        }
+
         /// <summary>Starts building a scene: objects made until EndScene do not wake.</summary>
         public static void BeginScene()
         {
@@ -146,12 +152,17 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        /// <summary>Removes every object, coroutine, Invoke and tween and sets the clock back, as a new start does.</summary>
+        /// <summary>Removes every object, coroutine, Invoke and tween, sets the clock back and restarts the
+        /// plugins' shared objects, as a new start of the app does.</summary>
         public static void Reset()
         {
             Clear();
             Time.Reset();
             PlayerPrefs.Reload();
+            I2.Loc.LocalizationManager.Restart();
+            Social.Restart();
+            Vungle.Restart();
+            GoogleMobileAds.Api.RewardBasedVideoAd.Restart();
             Logs.Clear();
             Errors.Clear();
             pendingTouches = 0;
