@@ -1,0 +1,69 @@
+// Starts the game as the player does (Title, then Main built by player/Scenes.cs) with its save
+// and database in a folder of its own, and drives it as a player would.
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Game : IDisposable
+{
+    protected readonly string dir = Directory.CreateTempSubdirectory("golem-test").FullName;
+
+    protected Game()
+    {
+        Environment.SetEnvironmentVariable("GAME_PREFS_PATH", Path.Combine(dir, "game.prefs"));
+        Environment.SetEnvironmentVariable("GAME_DB_PATH", Path.Combine(dir, "game-db.json"));
+        EngineHost.Quiet = true;
+    }
+
+    /// <summary>A new start of the app: Title, then Main once the loading screen has passed.</summary>
+    protected void Start()
+    {
+        // A new process: the store plugin's controller kept in UnityIAPManager's statics is gone.
+        foreach (string name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+            typeof(UnityIAPManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Scenes.Start();
+        EngineHost.Run(5);
+    }
+
+    protected static CharData Data { get { return PlayerData.instance.cData; } }
+
+    protected static void Wait(float seconds)
+    {
+        EngineHost.Run(seconds);
+    }
+
+    protected static void Tap(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            EngineHost.Touch();
+            EngineHost.Frame();
+        }
+    }
+
+    protected static void Back()
+    {
+        EngineHost.Key(KeyCode.Escape);
+        EngineHost.Frame();
+    }
+
+    protected void WriteDatabase(string json)
+    {
+        File.WriteAllText(Path.Combine(dir, "game-db.json"), json);
+    }
+
+    protected string ReadDatabase()
+    {
+        return File.ReadAllText(Path.Combine(dir, "game-db.json"));
+    }
+
+    public virtual void Dispose()
+    {
+        Assert.Empty(EngineHost.Errors);
+        Directory.Delete(dir, true);
+    }
+}
