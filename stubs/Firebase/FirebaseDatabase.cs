@@ -2,9 +2,8 @@
 // a JSON tree kept in a file whose path the setting GAME_DB_PATH gives (default game-db.json in
 // the working folder). Reads reload the file; writes change it at once. Tasks are complete when
 // returned. Values come back as Firebase gives them: string, long, double, bool,
-// Dictionary<string, object> or List<object>.
+// or Dictionary<string, object>.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -27,11 +26,6 @@ namespace Firebase.Database
 		{
 			get { return new DatabaseReference(new string[0]); }
 		}
-
-		public DatabaseReference GetReference(string path)
-		{
-			return RootReference.Child(path);
-		}
 	}
 
 	public class DatabaseReference
@@ -43,7 +37,7 @@ namespace Firebase.Database
 			this.path = path;
 		}
 
-		public string Key
+		string Key
 		{
 			get { return path.Length == 0 ? null : path[path.Length - 1]; }
 		}
@@ -51,11 +45,6 @@ namespace Firebase.Database
 		public DatabaseReference Child(string pathString)
 		{
 			return new DatabaseReference(path.Concat(DbFile.Split(pathString)).ToArray());
-		}
-
-		public DatabaseReference Push()
-		{
-			return new DatabaseReference(path.Append(DbFile.NextPushId()).ToArray());
 		}
 
 		public Task<DataSnapshot> GetValueAsync()
@@ -73,11 +62,6 @@ namespace Firebase.Database
 		public Task SetRawJsonValueAsync(string jsonValue)
 		{
 			return Write(() => jsonValue == null ? null : JsonNode.Parse(jsonValue));
-		}
-
-		public Task SetValueAsync(object value)
-		{
-			return Write(() => ToNode(value));
 		}
 
 		public Task RemoveValueAsync()
@@ -98,28 +82,6 @@ namespace Firebase.Database
 			}
 		}
 
-		static JsonNode ToNode(object value)
-		{
-			switch (value)
-			{
-				case null: return null;
-				case string s: return JsonValue.Create(s);
-				case bool b: return JsonValue.Create(b);
-				case float or double or decimal: return JsonValue.Create(Convert.ToDouble(value));
-				case sbyte or byte or short or ushort or int or uint or long: return JsonValue.Create(Convert.ToInt64(value));
-				case IDictionary map:
-					var node = new JsonObject();
-					foreach (DictionaryEntry entry in map)
-						node[Convert.ToString(entry.Key)] = ToNode(entry.Value);
-					return node;
-				case IList list:
-					var array = new JsonArray();
-					foreach (object item in list)
-						array.Add(ToNode(item));
-					return array;
-			}
-			throw new ArgumentException("Firebase Database stand-in: cannot store a " + value.GetType().Name);
-		}
 	}
 
 	public class DataSnapshot
@@ -161,20 +123,6 @@ namespace Firebase.Database
 			}
 		}
 
-		public DataSnapshot Child(string pathString)
-		{
-			string[] parts = DbFile.Split(pathString);
-			JsonNode at = node;
-			foreach (string part in parts)
-				at = at is JsonObject obj ? obj[part] : null;
-			return new DataSnapshot(parts.Length == 0 ? Key : parts[parts.Length - 1], at);
-		}
-
-		public bool HasChild(string pathString)
-		{
-			return Child(pathString).Exists;
-		}
-
 		public string GetRawJsonValue()
 		{
 			return node == null ? null : node.ToJsonString();
@@ -182,18 +130,15 @@ namespace Firebase.Database
 
 		static object ToValue(JsonNode node)
 		{
+			if (node == null)
+				return null;
 			if (node is JsonObject obj)
 			{
-				var list = AsList(obj);
-				if (list != null)
-					return list;
 				var map = new Dictionary<string, object>();
 				foreach (var pair in obj)
 					map[pair.Key] = ToValue(pair.Value);
 				return map;
 			}
-			if (node == null)
-				return null;
 			switch (node.GetValueKind())
 			{
 				case JsonValueKind.String: return node.GetValue<string>();
@@ -210,35 +155,12 @@ namespace Firebase.Database
 			}
 			return null;
 		}
-
-		// Firebase gives a node whose keys are all indexes, more than half of them used, as a list.
-		static List<object> AsList(JsonObject obj)
-		{
-			int max = -1;
-			foreach (var pair in obj)
-			{
-				int index;
-				if (!DbFile.IsIndex(pair.Key, out index))
-					return null;
-				max = Math.Max(max, index);
-			}
-			if (obj.Count * 2 <= max + 1)
-				return null;
-			var list = new List<object>(new object[max + 1]);
-			foreach (var pair in obj)
-				list[int.Parse(pair.Key)] = ToValue(pair.Value);
-			return list;
-		}
 	}
 
 	/// <summary>The file the tree lives in, and the tree's rules (no empty nodes, lists kept as indexed children).</summary>
 	internal static class DbFile
 	{
-		const string PushChars = "-0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ_abcdefghijklmnopqrstuvwxyz";
 		static readonly object gate = new object();
-		static readonly Random random = new Random();
-		static long lastPushTime;
-		static readonly int[] lastRandom = new int[12];
 
 		public static readonly IComparer<string> KeyOrder = Comparer<string>.Create(CompareKeys);
 
@@ -330,11 +252,6 @@ namespace Firebase.Database
 			return node == null || node.GetValueKind() == JsonValueKind.Null ? null : node.DeepClone();
 		}
 
-		public static bool IsIndex(string key, out int index)
-		{
-			return int.TryParse(key, out index) && index >= 0 && index.ToString() == key;
-		}
-
 		// Firebase's key order: keys that are 32-bit integers first, by value, then the rest as strings.
 		static int CompareKeys(string a, string b)
 		{
@@ -348,33 +265,5 @@ namespace Firebase.Database
 			return string.CompareOrdinal(a, b);
 		}
 
-		// A 20-character key, 8 from the time and 12 random, that sorts in the order keys were made.
-		public static string NextPushId()
-		{
-			lock (gate)
-			{
-				long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-				if (now == lastPushTime)
-				{
-					int i = 11;
-					while (i >= 0 && lastRandom[i] == 63)
-						lastRandom[i--] = 0;
-					if (i >= 0)
-						lastRandom[i]++;
-				}
-				else
-				{
-					for (int i = 0; i < 12; i++)
-						lastRandom[i] = random.Next(64);
-				}
-				lastPushTime = now;
-				var id = new char[20];
-				for (int i = 7; i >= 0; i--, now /= 64)
-					id[i] = PushChars[(int)(now % 64)];
-				for (int i = 0; i < 12; i++)
-					id[8 + i] = PushChars[lastRandom[i]];
-				return new string(id);
-			}
-		}
 	}
 }

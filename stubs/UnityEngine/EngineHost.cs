@@ -114,8 +114,9 @@ namespace UnityEngine
             foreach (var b in behaviours.ToList())
                 if (b.started && b.live && b.isActiveAndEnabled) Send(b, "Update");
 
-            Step(c => c.waitFrame || (c.resumeAt >= 0 && Time.now + 1e-6 >= c.resumeAt)
-                      || (c.waitFor != null && c.waitFor.done) || (c.custom != null && !c.custom.keepWaiting));
+            // A coroutine resumes in the frame after the one it yielded in, at the earliest.
+            Step(c => c.frame < Time.frameCount && (c.waitFrame || (c.resumeAt >= 0 && Time.now + 1e-6 >= c.resumeAt)
+                      || (c.waitFor != null && c.waitFor.done) || (c.custom != null && !c.custom.keepWaiting)));
             foreach (var call in invokes.Where(i => Time.now + 1e-6 >= i.due).OrderBy(i => i.due).ToList())
             {
                 invokes.Remove(call);
@@ -333,6 +334,7 @@ namespace UnityEngine
         // Runs the coroutine to its next yield and notes what it waits for.
         static void Advance(Coroutine c)
         {
+            c.frame = Time.frameCount;
             c.waitFrame = c.endOfFrame = false;
             c.resumeAt = -1;
             c.waitFor = null;
@@ -389,6 +391,7 @@ namespace UnityEngine
         internal string name;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, waitFrame, endOfFrame;
+        internal int frame;
         internal double resumeAt = -1;
         internal Coroutine waitFor;
         internal CustomYieldInstruction custom;
