@@ -109,6 +109,10 @@ public class AdsManager : MonoBehaviour
                 LighteningManager.instance.SetLevel(Random.Range(1, 6), 300);
                 PopupManager.instance.ClosePopup();
                 break;
+            case 2: // 스킬초기화 (PlayManager.SkillReset by ad)
+                PlayManager.instance.UseSkill(5);
+                PopupManager.instance.ClosePopup();
+                break;
         }
     }
 

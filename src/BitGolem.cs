@@ -332,6 +332,7 @@ public class BitGolem : MonoBehaviour
         for (var i = 0; i < 11; i++) transform.GetChild(2).GetChild(i).gameObject.SetActive(false);
 
         noDrop = true;
+        StopCoroutine("TimeLimit");
 
         // noBoss stops bosses from spawning until the player challenges again.
         PlayerData.instance.cData.noBoss = true;

@@ -50,7 +50,8 @@ public class UIManager : MonoBehaviour
         if (value < 1000) return Math.Floor(value).ToString(CultureInfo.InvariantCulture);
 
         int group = (int)Math.Floor(Math.Log10(value) / 3);
-        double mantissa = Math.Floor(value / Math.Pow(1000, group) * 100) / 100;
+        if (value / Math.Pow(1000, group) >= 1000) group++;
+        double mantissa = Math.Floor(Math.Round(value / Math.Pow(1000, group) * 100, 6)) / 100;
         string unit = group < units.Length ? units[group]
             : string.Concat((char)('a' + (group - units.Length) / 26), (char)('a' + (group - units.Length) % 26));
         return mantissa.ToString("0.##", CultureInfo.InvariantCulture) + unit;
