@@ -29,7 +29,30 @@ public abstract class Game : IDisposable
         EngineHost.Run(5);
     }
 
+    // The Firebase user id of the default Play Games player, and the record of a joined player.
+    protected const string Uid = "uid-9b3badea1e8eed6bc338ce15";
+    protected const string Joined = "\"users\": {\"" + Uid + "\": {\"p1_name\": \"Tester\"}}";
+
+    /// <summary>A new start with these database members and a language chosen, so the
+    /// first-language popup does not open (nor the join window, with Joined).</summary>
+    protected void StartWith(string database)
+    {
+        WriteDatabase("{" + database + "}");
+        Start();
+        Data.language = "Korean";
+    }
+
+    protected void StartPlaying()
+    {
+        StartWith(Joined);
+    }
+
     protected static CharData Data { get { return PlayerData.instance.cData; } }
+
+    protected static GameObject Popup(int num)
+    {
+        return PopupManager.instance.popupWindow[num];
+    }
 
     protected static void Wait(float seconds)
     {

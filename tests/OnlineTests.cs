@@ -8,17 +8,6 @@ using Xunit;
 
 public class OnlineTests : Game
 {
-    // The Firebase user id of the default Play Games player.
-    const string Uid = "uid-9b3badea1e8eed6bc338ce15";
-    const string Joined = "\"users\": {\"" + Uid + "\": {\"p1_name\": \"Tester\"}}";
-
-    void StartWith(string database)
-    {
-        WriteDatabase("{" + database + "}");
-        Start();
-        Data.language = "Korean";
-    }
-
     JsonNode Db(string path)
     {
         JsonNode node = JsonNode.Parse(ReadDatabase());

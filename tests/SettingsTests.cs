@@ -11,7 +11,7 @@ public class SettingsTests : Game
     // A joined player, so the join window stays shut.
     void StartJoined()
     {
-        WriteDatabase("{\"users\": {\"uid-9b3badea1e8eed6bc338ce15\": {\"p1_name\": \"Tester\"}}}");
+        WriteDatabase("{" + Joined + "}");
         Start();
     }
 

@@ -8,20 +8,6 @@ using Xunit;
 
 public class ShopAdsTests : Game
 {
-    // A joined player with a language chosen, so neither the join window nor the first-language
-    // popup opens.
-    void StartPlaying()
-    {
-        WriteDatabase("{\"users\": {\"uid-9b3badea1e8eed6bc338ce15\": {\"p1_name\": \"Tester\"}}}");
-        Start();
-        Data.language = "Korean";
-    }
-
-    static GameObject Popup(int num)
-    {
-        return PopupManager.instance.popupWindow[num];
-    }
-
     [Fact]
     public void GemCoinPackPaysCoinsForHundredGemsAndSendsAShortPlayerToTheGemTab()
     {
