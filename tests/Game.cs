@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -52,6 +53,26 @@ public abstract class Game : IDisposable
     protected static GameObject Popup(int num)
     {
         return PopupManager.instance.popupWindow[num];
+    }
+
+    protected static string TextAt(GameObject go, params int[] path)
+    {
+        Transform t = go.transform;
+        foreach (int i in path) t = t.GetChild(i);
+        return t.GetComponent<Text>().text;
+    }
+
+    protected static void Near(double expected, double actual)
+    {
+        Assert.True(Math.Abs(expected - actual) <= 1e-9 * Math.Abs(expected), expected + " != " + actual);
+    }
+
+    /// <summary>The summed price of levels from..to-1 of a figure with this base cost (x1.075 a level).</summary>
+    protected static double Levels(double baseCost, int from, int to)
+    {
+        double sum = 0;
+        for (int i = from; i < to; i++) sum += baseCost * Math.Pow(1.075, i);
+        return sum;
     }
 
     protected static void Wait(float seconds)

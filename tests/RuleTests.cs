@@ -8,25 +8,6 @@ using Xunit;
 
 public class RuleTests : Game
 {
-    static void Near(double expected, double actual)
-    {
-        Assert.True(Math.Abs(expected - actual) <= 1e-9 * Math.Abs(expected), expected + " != " + actual);
-    }
-
-    static string TextAt(GameObject go, params int[] path)
-    {
-        Transform t = go.transform;
-        foreach (int i in path) t = t.GetChild(i);
-        return t.GetComponent<Text>().text;
-    }
-
-    static double Levels(double baseCost, int from, int to)
-    {
-        double sum = 0;
-        for (int i = from; i < to; i++) sum += baseCost * Math.Pow(1.075, i);
-        return sum;
-    }
-
     [Fact]
     public void FigureCostStopsAt1000ThenTakesOneBigStepThenRunsTenTimesDearer()
     {

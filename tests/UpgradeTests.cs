@@ -7,28 +7,6 @@ using Xunit;
 
 public class UpgradeTests : Game
 {
-    static GameObject[] Popups { get { return PopupManager.instance.popupWindow; } }
-
-    static string TextAt(GameObject go, params int[] path)
-    {
-        Transform t = go.transform;
-        foreach (int i in path) t = t.GetChild(i);
-        return t.GetComponent<Text>().text;
-    }
-
-    static void Near(double expected, double actual)
-    {
-        Assert.True(Math.Abs(expected - actual) <= 1e-9 * Math.Abs(expected), expected + " != " + actual);
-    }
-
-    // Figure 0's levels from..to-1 (partBaseCost 3, x1.075 a level).
-    static double FigureCost(int from, int to)
-    {
-        double sum = 0;
-        for (int i = from; i < to; i++) sum += 3 * Math.Pow(1.075, i);
-        return sum;
-    }
-
     [Fact]
     public void FigureLevelUpBuysOneTenAndAHundredLevels()
     {
@@ -41,10 +19,10 @@ public class UpgradeTests : Game
         Assert.True(figures.inGameFigure[0].activeSelf);
         figures.LevelUp10(0);
         Assert.Equal(11, Data.upgrade[0]);
-        Near(1e6 - FigureCost(0, 11), Data.coin);
+        Near(1e6 - Levels(3, 0, 11), Data.coin);
         figures.LevelUp100(0);
         Assert.Equal(111, Data.upgrade[0]);
-        Near(1e6 - FigureCost(0, 111), Data.coin);
+        Near(1e6 - Levels(3, 0, 111), Data.coin);
         Assert.Equal(111, Data.quest[9].value);
         Assert.EndsWith(": 111", TextAt(figures.figureList[0], 2));
         Assert.Equal("DPS: " + UIManager.instance.ShowCoin(PlayManager.instance.figureDamage[0]), TextAt(figures.figureList[0], 3));
@@ -71,7 +49,7 @@ public class UpgradeTests : Game
 
         main.LevelUp(1); // level 2 costs 8.19
         Assert.Equal(2, (int)Data.mainLevel);
-        Assert.True(Popups[9].activeSelf);
+        Assert.True(Popup(9).activeSelf);
     }
 
     [Fact]
@@ -112,12 +90,12 @@ public class UpgradeTests : Game
         PlayManager.instance.UseSkill(1);
         PopupManager.instance.OpenPopup(2);
         Wait(0.1f);
-        Assert.Equal("15", TextAt(Popups[2], 0, 3, 0)); // 600 s of cooldown at 1.5 gems a minute
+        Assert.Equal("15", TextAt(Popup(2), 0, 3, 0)); // 600 s of cooldown at 1.5 gems a minute
         Data.gam = 14;
         PlayManager.instance.SkillReset(1);
         Assert.Equal(14, (int)Data.gam);
-        Assert.True(Popups[5].activeSelf);
-        Assert.False(Popups[2].activeSelf);
+        Assert.True(Popup(5).activeSelf);
+        Assert.False(Popup(2).activeSelf);
         Assert.True(Data.timeList.skill2Time > 600);
 
         Back();
@@ -127,7 +105,7 @@ public class UpgradeTests : Game
         Assert.Equal(0, (int)Data.gam);
         Assert.Equal(0, (int)Data.timeList.skill2Time);
         Assert.Equal(3601, (int)Data.timeList.skill6Time);
-        Assert.False(Popups[2].activeSelf);
+        Assert.False(Popup(2).activeSelf);
     }
 
     [Fact]
@@ -177,7 +155,7 @@ public class UpgradeTests : Game
 
         RelicManager.instance.UpgradeRelic(12);
         Assert.Equal(2, Data.relic[12]);
-        Assert.True(Popups[9].activeSelf);
+        Assert.True(Popup(9).activeSelf);
     }
 
     [Fact]
@@ -190,13 +168,13 @@ public class UpgradeTests : Game
         Data.upgrade[0] = 10;
         Data.skill[0] = 3;
         PopupManager.instance.OpenPopup(22);
-        Assert.True(Popups[22].transform.GetChild(0).gameObject.activeSelf);
+        Assert.True(Popup(22).transform.GetChild(0).gameObject.activeSelf);
         PlayManager.instance.Format();
         Assert.Equal(0, Data.upgrade[0]);
         Assert.Equal(1, Data.skill[0]);
         Assert.Equal(1, (int)Data.mainLevel);
         Assert.Equal(1, (int)Data.formatCount);
-        Assert.True(Popups[22].transform.GetChild(1).gameObject.activeSelf);
+        Assert.True(Popup(22).transform.GetChild(1).gameObject.activeSelf);
         Wait(3.1f);
         Assert.Equal(1, (int)Data.stage);
         Assert.False(PlayManager.instance.isFormat);
@@ -213,11 +191,11 @@ public class UpgradeTests : Game
         Data.mainLevel = 500;
         Data.stage = 200;
         PopupManager.instance.OpenPopup(33);
-        Assert.True(Popups[33].transform.GetChild(0).gameObject.activeSelf);
+        Assert.True(Popup(33).transform.GetChild(0).gameObject.activeSelf);
         PlayManager.instance.Format(true);
         Assert.True(Data.isBenchMark2);
-        Assert.False(Popups[33].transform.GetChild(0).gameObject.activeSelf);
-        Assert.True(Popups[33].transform.GetChild(1).GetChild(0).gameObject.activeSelf);
+        Assert.False(Popup(33).transform.GetChild(0).gameObject.activeSelf);
+        Assert.True(Popup(33).transform.GetChild(1).GetChild(0).gameObject.activeSelf);
         Wait(6);
         Assert.Equal(1, (int)Data.stage);
         Assert.Equal(10, (int)Data.gam);
