@@ -53,7 +53,7 @@ public class CombatTests : Game
         Wait(3.5f);
         Assert.Equal(coin + gold, Data.coin, 6);
         Assert.Equal(0, Golem.monCount);
-        Assert.Equal(0, Golem.mon_type);
+        Assert.NotEqual(1, Golem.mon_type); // a golem, or the bonus creature (a 2% roll)
         Assert.Equal(1, (int)Data.hStage);
         Assert.Equal("STAGE 2", UIManager.instance.stageText.text);
         Assert.False(UIManager.instance.TimeBar.activeSelf);
