@@ -26,6 +26,8 @@ public abstract class Game : IDisposable
         // A new process: the store plugin's controller kept in UnityIAPManager's statics is gone.
         foreach (string name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
             typeof(UnityIAPManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        // The same rolls every run (crits, the bonus creature, drops), so a test never meets a rare one by luck.
+        UnityEngine.Random.InitState(1);
         Scenes.Start();
         EngineHost.Run(5);
     }
