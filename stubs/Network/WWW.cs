@@ -29,7 +29,6 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			Uri target = Target(url);
 			if (target == null)
 			{
@@ -38,13 +37,6 @@ namespace UnityEngine
 			}
 			var content = new FormUrlEncodedContent(form != null ? form.fields : new List<KeyValuePair<string, string>>());
 			Task.Run(() => Post(target, content));
-		}
-
-		public string url { get; private set; }
-
-		public bool isDone
-		{
-			get { return done; }
 		}
 
 		public string text
