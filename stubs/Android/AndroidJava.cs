@@ -105,8 +105,6 @@ namespace UnityEngine
 			int versionCode;
 			if (packageName == PlayGamesPackage)
 				versionCode = int.Parse(EngineHost.Setting("GAME_PLAYGAMES_VERSION", "54390000"));
-			else if (packageName == OwnPackage)
-				versionCode = 1;
 			else
 				throw new InvalidOperationException("android.content.pm.PackageManager$NameNotFoundException: " + packageName);
 			var info = new AndroidJavaObject("android.content.pm.PackageInfo");
