@@ -292,9 +292,9 @@ public class HackingManager : MonoBehaviour
             
             if (PlayerData.instance.cData.hackingQuestData[i].isLock)
             {
-                if (!PlayerData.instance.cData.hackingQuestData[i].isStart)
+                if (!PlayerData.instance.cData.hackingQuestData[i].isStart && !PlayerData.instance.cData.hackingQuestData[i].isClear)
                 {
-                    // Locked slots that are already running are counted by startCount, so skipping
+                    // Locked slots that are running or cleared are counted by startCount, so skipping
                     // them here keeps each slot counted once in the price.
                     lockCount += 1;
                 }

@@ -106,6 +106,22 @@ public class HackingTests : Game
         Assert.False(Slot(2).isLock);
     }
 
+    // A finished quest not yet collected keeps its slot (and its lock) once in the price.
+    [Fact]
+    public void GemRefreshCountsAClearedQuestOnce()
+    {
+        Start();
+        SetSlot(0, 0, 0); // 60 s
+        PopupManager.instance.OpenPopup(29);
+        Hacking.StartHacking(0);
+        Wait(61);
+        Assert.True(Slot(0).isClear && Slot(0).isLock);
+        Assert.Equal("250", Hacking.gameRefreshButton.transform.GetChild(2).GetComponent<Text>().text);
+        Data.gam = 300;
+        Hacking.GamRefreshList();
+        Assert.Equal(50, (int)Data.gam);
+    }
+
     [Fact]
     public void PuzzlePieceIsPlacedWhileAPieceIsOwned()
     {

@@ -34,6 +34,20 @@ public class UpgradeTests : Game
         Assert.False(figures.figureList[0].transform.GetChild(6).GetComponent<Button>().interactable);
     }
 
+    // Each level-up takes an effect from a pool of ten; an ended effect goes back to the pool.
+    [Fact]
+    public void FigureLevelsUpMoreTimesInARowThanTheEffectPoolHolds()
+    {
+        Start();
+        Data.coin = 1e6;
+        for (int i = 0; i < 14; i++)
+        {
+            FigureManager.instance.LevelUp(0);
+            Wait(0.2f);
+        }
+        Assert.Equal(14, Data.upgrade[0]);
+    }
+
     [Fact]
     public void MainLevelUpRaisesTapDamage()
     {
