@@ -113,7 +113,7 @@ public static class Scenes
             Pool(Obj("missiles", figure.transform).transform, "missile", Size("missiles"), false, typeof(Image));
         }
         figures.upgradeEffect = Obj("upgradeEffect", figures.transform);
-        Pool(figures.upgradeEffect.transform, "effect", Size("upgradeEffects"), false, typeof(Image), typeof(UnActive));
+        Pool(figures.upgradeEffect.transform, "effect", Size("upgradeEffects"), false, typeof(Image));
 
         // The parts draw window's image plays an AnimationSprite.
         var parts = Find<FigurePartsManager>();

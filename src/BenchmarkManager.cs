@@ -37,7 +37,8 @@ public class BenchmarkManager : MonoBehaviour
     }
     /// <summary>
     /// Shows the reset hour in local time. The base is 12:00 at UTC+9, shifted by how far local
-    /// time is from UTC+9. For example, at UTC+0 the offset is -9, which gives 3.
+    /// time is from UTC+9, wrapped into 0 to 23. For example, at UTC+0 the offset is -9, which gives
+    /// 3, and at UTC-5 it is -14, which gives 22.
     /// </summary>
     public void SetBenchMarkTime()
     {
@@ -58,7 +59,7 @@ public class BenchmarkManager : MonoBehaviour
         }
 
         Debug.Log("차이나는 시간: " + addTime);
-        addTime += 12;
+        addTime = (addTime + 12 + 24) % 24;
 
 
         benchTimeText.text = string.Format(ScriptLocalization.Get("Popup_129"), addTime);

@@ -71,12 +71,13 @@ public class BitGolem : MonoBehaviour
 
     /// <summary>
     /// Hp grows 1.57x per stage up to stage 150, then only 1.17x per stage, so large stages do not
-    /// overflow double as fast; e.g. stage 2 gives 18.5 * 1.57^2 ≈ 45.6 before gHpValue.
+    /// overflow double as fast; e.g. stage 2 gives 18.5 * 1.57^2 ≈ 45.6 before gHpValue. From about
+    /// stage 4200 on it stops at double.MaxValue, so the golem stays killable.
     /// </summary>
     public double GolemHp()
     {
-        return 18.5 * Math.Pow(1.57, Math.Min(PlayerData.instance.cData.stage, 150)) *
-               Math.Pow(1.17, Math.Max(PlayerData.instance.cData.stage - 150, 0)) * PlayManager.instance.gHpValue;
+        return Math.Min(18.5 * Math.Pow(1.57, Math.Min(PlayerData.instance.cData.stage, 150)) *
+               Math.Pow(1.17, Math.Max(PlayerData.instance.cData.stage - 150, 0)) * PlayManager.instance.gHpValue, double.MaxValue);
     }
 
     /// <summary>
@@ -84,8 +85,8 @@ public class BitGolem : MonoBehaviour
     /// </summary>
     public double BossHp()
     {
-        return 92.5 * Math.Pow(1.57, Math.Min(PlayerData.instance.cData.stage, 150)) *
-               Math.Pow(1.17, Math.Max(PlayerData.instance.cData.stage - 150, 0)) * PlayManager.instance.sHpValue;
+        return Math.Min(92.5 * Math.Pow(1.57, Math.Min(PlayerData.instance.cData.stage, 150)) *
+               Math.Pow(1.17, Math.Max(PlayerData.instance.cData.stage - 150, 0)) * PlayManager.instance.sHpValue, double.MaxValue);
     }
 
     public void Hit(double damage, int type)
@@ -435,6 +436,7 @@ public class BitGolem : MonoBehaviour
             maxhp = BossHp();
             nowhp = BossHp();
             transform.GetChild(7).gameObject.SetActive(true);
+            StopCoroutine("TimeLimit");
             StartCoroutine("TimeLimit");
             WarningText();
         }

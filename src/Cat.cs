@@ -40,7 +40,7 @@ public class Cat : MonoBehaviour
 
     private void OnDisable()
     {
-        // tempTween is never assigned here, so this does not stop the DOPath tween.
+        // Stops the walk's DOPath tween, so a new walk does not overlap it.
         tempTween.Kill();
     }
 
@@ -60,7 +60,7 @@ public class Cat : MonoBehaviour
 
         transform.GetChild(0).transform.localScale = new Vector3(0.3f, 0.3f, 1);
         // 20-second linear walk through the world positions of the path points.
-        transform.GetChild(0).transform
+        tempTween = transform.GetChild(0).transform
             .DOPath(pathTransform, 20, PathType.Linear, PathMode.Full3D, 10);
     }
 

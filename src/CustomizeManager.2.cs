@@ -356,8 +356,8 @@ public class CustomizeManager : MonoBehaviour
 
     public void Select(int num)
     {
-        // Selecting an item with no quest only shows the equip button. Those items also skip the
-        // ownership and affordability checks.
+        // Selecting an item with no quest only shows the equip button and hides the quest rows.
+        // Those items also skip the ownership and affordability checks.
         currentNum[currentTab] = num;
 
         if(list[currentTab].customize_option[currentNum[currentTab]].quest == CustomizeQuest.없음)
@@ -365,11 +365,12 @@ public class CustomizeManager : MonoBehaviour
             equip_Button.SetActive(true);
             open_Button.SetActive(false);
             openGam_Button.SetActive(false);
+            for(int i = 0; i < 6; i++)
+                Detail.transform.GetChild(1 + i).gameObject.SetActive(false);
         }
         else
         {
-            // Detail children 1 to 6 are shown only for items with a quest, so they are left as
-            // they were for no-quest items.
+            // Detail children 1 to 6 are shown only for items with a quest.
             for(int i = 0; i < 6; i++)
                 Detail.transform.GetChild(1 + i).gameObject.SetActive(true);
             

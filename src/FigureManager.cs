@@ -361,10 +361,11 @@ public class FigureManager : MonoBehaviour {
         tempEffect.SetActive(true);
         tempEffect.GetComponent<RectTransform>().anchoredPosition = new Vector2(-298.5f, 3.115021f);
         tempEffect.GetComponent<Image>().DOFade(1, 0);
-        // The effect is reparented back to the pool only after the one-second fade, so a child
-        // still under a figure is not found again until then.
+        // The effect is reparented back to the pool and turned off only after the one-second fade,
+        // so a child still under a figure is not found again until then.
         tempEffect.GetComponent<Image>().DOFade(0.5f, 1).OnComplete(() => {
             tempEffect.transform.SetParent(upgradeEffect.transform);
+            tempEffect.SetActive(false);
         });
     }
 

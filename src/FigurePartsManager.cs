@@ -99,7 +99,7 @@ public class FigurePartsManager : MonoBehaviour {
       getText[1].text = "500";
     }
     //총 피규어 진행도 측정하기
-    maxPartText.text = (MaxPartReturn() * 100).ToString() + "%";
+    maxPartText.text = (MaxPartReturn() * 100 / 32).ToString() + "%";
   }
 
   public int MaxPartReturn() {

@@ -115,11 +115,11 @@ public class PlayManager : MonoBehaviour
         for (int i = 0; i < 5; i++)
         {
             // The stored skill time counts down through the active duration and then the cooldown.
-            // A value below the cooldown means the skill is already cooling down, so the duration
-            // is subtracted to get the cooldown left.
+            // A value below the cooldown means the skill is already cooling down, so what is left
+            // of it is the cooldown left.
             if (remainTime[i] < skillCoolTIme[i]) //쿨타임이 다 돌지않은 것
             {
-                skillCoolTime[i] = remainTime[i] - skillTime[i]; //남은 시간-지속성 시간을 더해준다
+                skillCoolTime[i] = remainTime[i]; //남은 시간을 더해준다
             }
             else
             {

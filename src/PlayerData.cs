@@ -674,6 +674,8 @@ public class PlayerData : MonoBehaviour
 		{
 			return;
 		}
+		// Counted from now on, so the engine's unpause call after Awake does not apply the gap again.
+		cData.timeList.exitTime = DateTime.Now.ToString();
 
 		if (gapTime.TotalSeconds >= 60 && PlayManager.instance.figuresDamage > 0)
 		{

@@ -69,7 +69,9 @@ public class CombatTests : Game
         Assert.Equal(1, Golem.mon_type);
         string left = UIManager.instance.TimeBar.transform.GetChild(1).GetComponent<Text>().text;
         Assert.InRange(double.Parse(left.Substring(0, 4)), 19.5, 20.5);
-        Wait(21);
+        Wait(20.05f); // 30 s from the button, but the boss came 0.1 s after it
+        Assert.Equal(1, Golem.mon_type);
+        Wait(1);
         Assert.Equal(0, Golem.mon_type);
         Assert.True(Data.noBoss);
         Assert.Equal(1, (int)Data.stage);

@@ -1,5 +1,6 @@
 // Play Games (login, achievements, leaderboards) and Firebase (login, join, update check, mailbox,
 // coupon, ranking and rank reward), with the database file in the test's own folder.
+using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -151,6 +152,21 @@ public class OnlineTests : Game
         PopupManager.instance.OpenPopup(32);
         Assert.Equal(10, Data.rPartFree);
         Assert.True(bench.startButton.activeSelf);
+
+        // The weekly reset, 12:00 at UTC+9, is 22:00 the day before at UTC-5.
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "America/Bogota");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            bench.SetBenchMarkTime();
+            Assert.Equal("매주 22시에 랭킹이 초기화됩니다.", bench.benchTimeText.text);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 
     [Fact]

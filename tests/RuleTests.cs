@@ -56,6 +56,9 @@ public class RuleTests : Game
         Near(1.57, hp150 / hp149);
         Near(1.17, golem.GolemHp() / hp150);
         Near(5 * golem.GolemHp(), golem.BossHp());
+        Data.stage = 5000; // the final golem: past double's range, held at its largest value
+        Assert.Equal(double.MaxValue, golem.GolemHp());
+        Assert.Equal(double.MaxValue, golem.BossHp());
     }
 
     [Fact]
@@ -135,7 +138,7 @@ public class RuleTests : Game
         Assert.Equal(10, Data.parts[1].partLevel);
         Assert.Equal(88, Data.parts[1].partPiece);
         Assert.Equal(I2.Loc.ScriptLocalization.Get("Script_022"), TextAt(parts.parts[1], 1, 1));
-        Assert.Equal("100%", parts.maxPartText.text);
+        Assert.Equal("3%", parts.maxPartText.text); // one of the 32 parts at the top
     }
 
     [Fact]
@@ -162,12 +165,13 @@ public class RuleTests : Game
         Start();
         var times = Data.timeList;
         times.skill1Time = 330; // active: its whole 300 s cooldown is left
-        times.skill2Time = 80; // cooling: 80 - 30 s of duration = 50 s
-        times.skill3Time = 10; // under the duration: nothing
-        Assert.Equal(9, PlayManager.instance.ResetGam()); // 350 s = 8.75, rounded up
+        times.skill2Time = 80; // cooling: 80 s left
+        times.skill3Time = 10; // cooling: 10 s left
+        Assert.Equal(10, PlayManager.instance.ResetGam()); // 390 s = 9.75, rounded up
         times.skill1Time = 0;
-        Assert.Equal(2, PlayManager.instance.ResetGam());
+        Assert.Equal(3, PlayManager.instance.ResetGam());
         times.skill2Time = 0;
+        times.skill3Time = 0;
         Assert.Equal(0, PlayManager.instance.ResetGam());
     }
 

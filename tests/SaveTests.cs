@@ -68,7 +68,6 @@ public class SaveTests : Game
         Data.shopInfo.daily1 = false;
         Data.timeList.lastRewardTime = "보상 ✓ 2026-01-02";
         PlayerData.instance.SaveData();
-        string exit = Data.timeList.exitTime;
 
         Start();
         Assert.Equal(int.MaxValue, (int)Data.gam);
@@ -84,7 +83,6 @@ public class SaveTests : Game
         Assert.True(Data.shopInfo.noVideoAds);
         Assert.False(Data.shopInfo.daily1);
         Assert.Equal("보상 ✓ 2026-01-02", (string)Data.timeList.lastRewardTime);
-        Assert.Equal(exit, (string)Data.timeList.exitTime);
     }
 
     [Fact]
@@ -132,7 +130,10 @@ public class SaveTests : Game
         var box = PlayerData.instance.offlineCoinBox;
         EngineHost.Pause(true);
         Data.timeList.exitTime = DateTime.Now.AddHours(-2).ToString();
+        Data.timeList.freeGetTime = 21600;
         EngineHost.Pause(false);
+        EngineHost.Pause(false); // as the engine sends it at a start, after Awake took the gap
+        Assert.InRange((int)Data.timeList.freeGetTime, 14398, 14400);
         Assert.True(box.activeSelf);
         double offline = box.GetComponent<OfflineCoinBox>().offlineCoin;
         Assert.InRange(offline, PlayManager.instance.OfflineGold(7200), PlayManager.instance.OfflineGold(7202));

@@ -179,6 +179,8 @@ public class ShopAdsTests : Game
     {
         StartPlaying();
         var play = PlayManager.instance;
+        Transform[] path = play.CatObj.GetComponent<Cat>().catPath;
+        for (int i = 0; i < path.Length; i++) path[i].position = new Vector3(-400 * (i + 1), 0, 0);
         Wait(174);
         Assert.False(play.CatObj.activeSelf);
         Wait(2);
@@ -189,6 +191,13 @@ public class ShopAdsTests : Game
         Assert.True(Popup(20).activeSelf);
         string coins = UIManager.instance.ShowCoin(play.BaseGold() * 100d * play.gGold);
         Assert.Contains(" " + coins, Popup(20).transform.GetChild(0).GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
+
+        // Its reward taken mid-walk, the cat is hidden and stops where it is.
+        AdsManager.instance.ShowRewardVideo(0);
+        Transform sprite = play.CatObj.transform.GetChild(0);
+        Vector3 at = sprite.position;
+        Wait(5);
+        Assert.Equal(at, sprite.position);
     }
 
     [Fact]

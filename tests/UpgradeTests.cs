@@ -252,5 +252,9 @@ public class UpgradeTests : Game
         custom.EquipCustomize();
         Assert.Equal(2, (int)Data.customize[1].equip);
         Near(10.2, PlayManager.instance.criValue);
+
+        Assert.True(custom.Detail.transform.GetChild(1).gameObject.activeSelf);
+        custom.Select(0); // no quest: its quest rows are hidden
+        Assert.False(custom.Detail.transform.GetChild(1).gameObject.activeSelf);
     }
 }
