@@ -49,9 +49,10 @@ public class BenchmarkManager : MonoBehaviour
         if (DateTime.UtcNow.AddHours(9) != DateTime.Now)
         {
             ts = DateTime.Now - DateTime.UtcNow.AddHours(9);
-            // Only whole hours are taken, so half-hour time zones lose their minutes. A negative
-            // offset keeps its sign.
-            addTime = ts.Hours;
+            // The two clocks are read a moment apart, so the offset is rounded to whole minutes
+            // first. Only whole hours are taken, so half-hour time zones lose their minutes. A
+            // negative offset keeps its sign.
+            addTime = (int)Math.Round(ts.TotalMinutes) / 60;
         }
         else
         {

@@ -75,7 +75,7 @@ public class Character : MonoBehaviour
                 // At most the first three touches are checked, and only one attack per frame.
                 if (i > 2) break;
                 // Touches on UI buttons do not attack.
-                if (!IsPointerOverUIObject())
+                if (!IsPointerOverUIObject(Input.GetTouch(i).position))
                 {
                     if (Input.GetTouch(i).phase == TouchPhase.Began)
                     {
@@ -86,12 +86,11 @@ public class Character : MonoBehaviour
             }
     }
 
-    private bool IsPointerOverUIObject()
+    private bool IsPointerOverUIObject(Vector2 position)
     {
         var eventDataCurrentPosition =
             new PointerEventData(EventSystem.current);
-        eventDataCurrentPosition.position =
-            new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+        eventDataCurrentPosition.position = position;
         var results = new System.Collections.Generic.List<RaycastResult>();
         EventSystem.current.RaycastAll(eventDataCurrentPosition, results);
         return results.Count > 0;

@@ -859,7 +859,7 @@ public class PlayerData : MonoBehaviour
 					PopupManager.instance.popupWindow[26].transform.GetChild(0).GetChild(8).GetChild(1).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_007");
 				}
 
-				tempTime = 0;
+				tempTime -= 1;
 			}
 			//상점 가젬갯수 새로고침
 			PopupManager.instance.popupWindow[2].transform.GetChild(0).GetChild(3).GetChild(0).GetComponent<Text>().text = PlayManager.instance.ResetGam().ToString();

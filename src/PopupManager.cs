@@ -577,8 +577,8 @@ public class PopupManager : MonoBehaviour
 
         // System windows such as join, loading, hacking, update and network block the fallback
         // below, so the main screen never opens over them.
-        if (joinWindow.activeSelf || loadingWindow.activeSelf || hackingWindow.activeSelf || updateWindow.activeSelf ||
-            networkWindow.activeSelf || googleGameWindow.activeSelf)
+        if (count == 0 && (joinWindow.activeSelf || loadingWindow.activeSelf || hackingWindow.activeSelf || updateWindow.activeSelf ||
+            networkWindow.activeSelf || googleGameWindow.activeSelf))
             return;
         // When nothing was open, the back key opens the main screen, or its no-ads version, and
         // shows the banner again. That OpenPopup call raises openNum too.
