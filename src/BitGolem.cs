@@ -143,11 +143,11 @@ public class BitGolem : MonoBehaviour
     public void Die(int type = 0)
     {
         PlayManager.instance.SetClickDamage(false);
-        var cent = 0;
+        var dropGam = 0;
 
         // Gold gem chance is 0.3% times gChance and never drops while the boss is skipped.
         if (PlayerData.instance.Chance(0.003f * PlayManager.instance.gChance) &&
-            PlayerData.instance.cData.noBoss == false) cent = 1; //골드젬 드랍
+            PlayerData.instance.cData.noBoss == false) dropGam = 1; //골드젬 드랍
 
         switch (mon_type)
         {
@@ -158,7 +158,7 @@ public class BitGolem : MonoBehaviour
                 if (!PlayManager.instance.isFormat && !noDrop)
                 {
                     PlayerData.instance.DropCoin(PlayManager.instance.GolemGold(), 3, 7);
-                    PlayerData.instance.DropGam(cent, 1, 1);
+                    PlayerData.instance.DropGam(dropGam, 1, 1);
                 }
 
                 break;
@@ -171,7 +171,7 @@ public class BitGolem : MonoBehaviour
                 if (!PlayManager.instance.isFormat && !noDrop)
                 {
                     PlayerData.instance.DropCoin(PlayManager.instance.BossGold(), 10, 15);
-                    PlayerData.instance.DropGam(cent, 1, 1);
+                    PlayerData.instance.DropGam(dropGam, 1, 1);
                 }
 
                 PlayerData.instance.cData.stage += 1;
@@ -214,7 +214,7 @@ public class BitGolem : MonoBehaviour
                 if (!PlayManager.instance.isFormat && !noDrop)
                 {
                     PlayerData.instance.DropCoin(PlayManager.instance.CatGold(), 20, 25);
-                    PlayerData.instance.DropGam(cent, 1, 1);
+                    PlayerData.instance.DropGam(dropGam, 1, 1);
                 }
 
                 break;

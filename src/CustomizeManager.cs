@@ -275,7 +275,7 @@ public class CustomizeManager : MonoBehaviour
     /// </summary>
     public bool isQuestClear(int num, int tab = -1)
     {
-        bool t = false;
+        bool isClear = false;
         if(tab == -1) tab = currentTab;
 
         switch(list[tab].customize_option[num].quest)
@@ -283,33 +283,33 @@ public class CustomizeManager : MonoBehaviour
         case CustomizeQuest.광고횟수:
             if(PlayerData.instance.cData.adsCount >= list[tab].customize_option[num].questValue)
             {
-                t = true;
+                isClear = true;
             }
             break;
         case CustomizeQuest.다이아:
             if(PlayerData.instance.cData.gam >= list[tab].customize_option[num].questValue)
             {
-                t = true;
+                isClear = true;
             }
             break;
         case CustomizeQuest.스테이지클리어:
             if(PlayerData.instance.cData.hStage >= list[tab].customize_option[num].questValue)
             {
-                t = true;
+                isClear = true;
             }
             break;
         case CustomizeQuest.포맷횟수:
             if(PlayerData.instance.cData.formatCount >= list[tab].customize_option[num].questValue)
             {
-                t = true;
+                isClear = true;
             }
             break;
         case CustomizeQuest.없음:
-            t = true;
+            isClear = true;
             break;
         }
 
-        return t;
+        return isClear;
     }
     
     public void SelectTab(int num)

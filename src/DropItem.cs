@@ -54,8 +54,8 @@ public class DropItem : MonoBehaviour
         // Spawns at the robot's third child, so the robot's child order matters.
         transform.position = BitGolem.instance.transform.GetChild(2).position;
 
-        Vector3 vector3 = transform.localPosition + new Vector3(Random.Range(-plusRange, plusRange), destiY);
-        transform.DOLocalJump(vector3, jumpPower, jumpNum, duration).SetDelay(Random.Range(0, 0.1f));
+        Vector3 endPos = transform.localPosition + new Vector3(Random.Range(-plusRange, plusRange), destiY);
+        transform.DOLocalJump(endPos, jumpPower, jumpNum, duration).SetDelay(Random.Range(0, 0.1f));
 
         // Clears a pickup scheduled from an earlier activation so only one pending call remains.
         CancelInvoke("GetItem");

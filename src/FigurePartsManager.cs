@@ -172,8 +172,8 @@ public class FigurePartsManager : MonoBehaviour {
 
   //조각 얻기 리스트
   void GetPartsPiece(int min, int max, int count) {
-    int valueA = 0;
-    int valueB = 0;
+    int partIndex = 0;
+    int pieceCount = 0;
     for(int a = 0; a < count; a++) {
       // The seed depends only on relic table, total levels and total pieces, none of which change
       // until a piece is added below, so each draw in one claim starts from a fresh, state-derived
@@ -182,18 +182,18 @@ public class FigurePartsManager : MonoBehaviour {
       // Only parts below level 10 are drawn; the 320 total-level check in every claim method keeps
       // at least one such part, otherwise this loop would never end.
       while (true) {
-        valueA = Random.Range(0, PlayerData.instance.cData.parts.Count);
-        if (PlayerData.instance.cData.parts[valueA].partLevel < 10) {
+        partIndex = Random.Range(0, PlayerData.instance.cData.parts.Count);
+        if (PlayerData.instance.cData.parts[partIndex].partLevel < 10) {
           break;
         }
       }
       // Random.Range with ints excludes the upper bound, so max + 1 makes max reachable; 3 to 7
       // gives 3..7 pieces.
-      valueB = Random.Range(min, (max + 1));
+      pieceCount = Random.Range(min, (max + 1));
       // tempGetValue keeps what this claim revealed per part so the popup can show it and the
       // double button can add the same amount again.
-      tempGetValue[valueA] += valueB;
-      PlayerData.instance.cData.parts[valueA].partPiece += valueB;
+      tempGetValue[partIndex] += pieceCount;
+      PlayerData.instance.cData.parts[partIndex].partPiece += pieceCount;
     }
   }
   

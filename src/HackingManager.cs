@@ -64,7 +64,7 @@ public class HackingManager : MonoBehaviour
 
     public void TestHacking(int num)
     {
-        int relic = 0;
+        int gam = 0;
         int cPuzzle = 0;
         int fPuzzle = 0;
         // Simulates num days of five slots each, running missions back to back until each slot
@@ -84,7 +84,7 @@ public class HackingManager : MonoBehaviour
                     switch (list[quest].reward)
                     {
                         case 0:
-                            relic += list[quest].rewardNum;
+                            gam += list[quest].rewardNum;
                             break;
                         case 1:
                             cPuzzle += list[quest].rewardNum;
@@ -99,7 +99,7 @@ public class HackingManager : MonoBehaviour
         Debug.Log("하루 평균 획득량");
         // Gems use integer division, so the average is truncated; the puzzle averages divide as
         // float.
-        Debug.Log("다이아: " + relic / num);
+        Debug.Log("다이아: " + gam / num);
         Debug.Log("커스텀 퍼즐: " + cPuzzle / (float)num);
         Debug.Log("피규어 퍼즐: " + fPuzzle / (float)num);
     }

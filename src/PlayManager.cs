@@ -100,7 +100,7 @@ public class PlayManager : MonoBehaviour
 
     public int ResetGam() //리셋 시 젬 값
     {
-        int[] skillCoolTime = new int[5];
+        int[] remainCoolTime = new int[5];
         int timeSum = 0;
         int val = 0;
         int[] remainTime =
@@ -119,11 +119,11 @@ public class PlayManager : MonoBehaviour
             // of it is the cooldown left.
             if (remainTime[i] < skillCoolTIme[i]) //쿨타임이 다 돌지않은 것
             {
-                skillCoolTime[i] = remainTime[i]; //남은 시간을 더해준다
+                remainCoolTime[i] = remainTime[i]; //남은 시간을 더해준다
             }
             else
             {
-                skillCoolTime[i] = skillCoolTIme[i];
+                remainCoolTime[i] = skillCoolTIme[i];
             }
         }
 
@@ -131,8 +131,8 @@ public class PlayManager : MonoBehaviour
         {
             // Negative or zero results are skipped so that finished skills cannot lower the total
             // price.
-            if(skillCoolTime[i]>0) //양수일 시에만 더해서 적용
-                timeSum += skillCoolTime[i];
+            if(remainCoolTime[i]>0) //양수일 시에만 더해서 적용
+                timeSum += remainCoolTime[i];
         }
         // Sums the remaining cooldown of all five skills and charges 1.5 gems per minute, rounded
         // up; for example 100 s plus 50 s gives 150/60*1.5 = 3.75, so 4 gems. With nothing left on
@@ -300,15 +300,15 @@ public class PlayManager : MonoBehaviour
     {
         double effectNumber = 0;	
         double cVal = 0; 		
-        double level = 0;			
+        double levelFactor = 0;			
         if (PlayerData.instance.cData.upgrade[num] < 1001)
         {
             // The effect number falls by 0.904 per level and with figure index; it is floored at
             // 1e-308 so it never underflows to zero. Level 0 gives 1.075^0 - 1 = 0, so a figure
             // that was never bought deals no damage.
             effectNumber = Math.Max(Math.Pow(0.904, (PlayerData.instance.cData.upgrade[num] - 1)) * Math.Pow(1 - 0.019 * Math.Min(num + 1,15), (num+1)), Math.Pow(10, -308));
-            level = Math.Pow(1.075, PlayerData.instance.cData.upgrade[num]) - 1;
-            cVal = effectNumber* level* FigureCostMultiply(num)/0.75;
+            levelFactor = Math.Pow(1.075, PlayerData.instance.cData.upgrade[num]) - 1;
+            cVal = effectNumber* levelFactor* FigureCostMultiply(num)/0.75;
             return cVal;
 
         }
@@ -317,8 +317,8 @@ public class PlayManager : MonoBehaviour
             // Past 1000, both the decay and the level factor count from 1001 and 1000, and a much
             // steeper index penalty is used.
             effectNumber = Math.Max(Math.Pow(0.904, (PlayerData.instance.cData.upgrade[num]-1001)) * Math.Pow(0.715, (num+1+33)), Math.Pow(10, -308));
-            level = Math.Pow(1.075, (PlayerData.instance.cData.upgrade[num]-1000)) - 1;
-            cVal = effectNumber* level*FigureCostMultiply(num)/0.75;
+            levelFactor = Math.Pow(1.075, (PlayerData.instance.cData.upgrade[num]-1000)) - 1;
+            cVal = effectNumber* levelFactor*FigureCostMultiply(num)/0.75;
             return cVal;
         }
         

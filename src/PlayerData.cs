@@ -160,13 +160,13 @@ public class PlayerData : MonoBehaviour
 	}
 	long ElapsedTime()
 	{
-		long realtimeSinceStartup = 0;
+		long elapsedRealtime = 0;
 		if (Application.platform == RuntimePlatform.Android)
 		{
 			AndroidJavaClass systemClock = new AndroidJavaClass("android.os.SystemClock");
-			realtimeSinceStartup = systemClock.CallStatic<long>("elapsedRealtime");
+			elapsedRealtime = systemClock.CallStatic<long>("elapsedRealtime");
 		}
-		return realtimeSinceStartup;
+		return elapsedRealtime;
 	}
 
 	IEnumerator AutoSave()
@@ -214,12 +214,12 @@ public class PlayerData : MonoBehaviour
 		UIManager.instance.InitCharacterInfo(false);
 	}
 
-	public bool MinusGam(int MinusGam)
+	public bool MinusGam(int gam)
 	{
 		bool minus = false;
-		if (cData.gam >= MinusGam)
+		if (cData.gam >= gam)
 		{
-			cData.gam -= MinusGam;
+			cData.gam -= gam;
 			minus = true;
 			UIManager.instance.InitCharacterInfo(false);
 		}
@@ -233,12 +233,12 @@ public class PlayerData : MonoBehaviour
 		cData.coin += addCoin;
 		UIManager.instance.InitCharacterInfo(false);
 	}
-	public bool MinusCoin(double MinusCoin)
+	public bool MinusCoin(double coin)
 	{
 		bool minus = false;
-		if (cData.coin >= MinusCoin)
+		if (cData.coin >= coin)
 		{
-			cData.coin -= MinusCoin;
+			cData.coin -= coin;
 			if (cData.coin < 0)
 			{
 				cData.coin = 0;

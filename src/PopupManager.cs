@@ -606,14 +606,14 @@ public class PopupManager : MonoBehaviour
     /// Every call raises openNum, even with active false. With dtween the first child grows to 1.1
     /// in 0.1 seconds and returns to 1 in another 0.1 seconds, so the window needs a child 0.
     /// </summary>
-    public void PopupTwin(GameObject gameObject, bool active = true, bool dtween = true)
+    public void PopupTwin(GameObject window, bool active = true, bool dtween = true)
     {
         // An open warning popup is hidden whenever another popup opens.
         if (warningPopup.activeSelf) warningPopup.SetActive(false);
         openNum++;
-        gameObject.SetActive(active);
+        window.SetActive(active);
         if (dtween)
-            gameObject.transform.GetChild(0).DOScale(1.1f, .1f).OnComplete(() => { gameObject.transform.GetChild(0).DOScale(1f, .1f); });
+            window.transform.GetChild(0).DOScale(1.1f, .1f).OnComplete(() => { window.transform.GetChild(0).DOScale(1f, .1f); });
     }
 
     public void UpdateGame()

@@ -6,7 +6,7 @@ namespace ObraTix
     {
         internal bool Test()
         {
-            bool _out = true;
+            bool allPassed = true;
 
             //-------------------------------------------------------
 
@@ -20,7 +20,7 @@ namespace ObraTix
             else
             {
                 Debug.LogError("SetInt - error");
-                _out = false;
+                allPassed = false;
             }
 
             //-------------------------------------------------------
@@ -34,7 +34,7 @@ namespace ObraTix
             else
             {
                 Debug.LogError("SetFloat - error");
-                _out = false;
+                allPassed = false;
             }
 
             //-------------------------------------------------------
@@ -47,11 +47,11 @@ namespace ObraTix
             else
             {
                 Debug.LogError("SetString - error");
-                _out = false;
+                allPassed = false;
             }
             //-------------------------------------------------------
 
-            if (_out)
+            if (allPassed)
             {
                 Debug.Log("PlayerPrefsProtectedTest - TEST OK");
                 return true;

@@ -65,9 +65,9 @@ namespace ObraTix
             if (data != null) _tb = data.text;
             if (string.IsNullOrEmpty(_tb) || !DecryptTools.IsEncrypted(_tb))
             {
-                var img3 = Resources.Load<Texture2D>(resource_name);
-                if (img3 != null)
-                    return img3;
+                var texture = Resources.Load<Texture2D>(resource_name);
+                if (texture != null)
+                    return texture;
 
                 return null;
             }
@@ -173,9 +173,9 @@ namespace ObraTix
 
             if (string.IsNullOrEmpty(_tb) || !DecryptTools.IsEncrypted(_tb))
             {
-                var img3 = Resources.Load<Texture2D>(resource_name);
-                if (img3 != null)
-                    return img3;
+                var texture = Resources.Load<Texture2D>(resource_name);
+                if (texture != null)
+                    return texture;
 
                 return null;
             }

@@ -90,29 +90,29 @@ namespace ObraTix
                 j = 1916441025;
 
                 byte[] bts = Encoding.UTF8.GetBytes(str);
-                byte[] dec = new byte[bts.Length + 1];
+                byte[] enc = new byte[bts.Length + 1];
 
                 // The random first byte makes the same text encrypt differently on each call.
-                dec[0] = (byte)(Rnd.Next() % 256);
+                enc[0] = (byte)(Rnd.Next() % 256);
 
-                byte prev = dec[0];
+                byte prev = enc[0];
 
-                for (int index = 1; index < dec.Length; ++index)
+                for (int index = 1; index < enc.Length; ++index)
                 {
-                    dec[index] = bts[index - 1];
+                    enc[index] = bts[index - 1];
 
                     i = ((i * 4343255u + prev + 5235457u) % 4294967294u);
                     j = ((j * 5354354u + prev + 22646641u) % 4294967294u);
 
                     // prev is the plaintext byte, taken before masking, to match the decrypt
                     // chain.
-                    prev = dec[index];
+                    prev = enc[index];
 
-                    dec[index] = (byte)(dec[index] ^ i);
-                    dec[index] = (byte)(dec[index] + (byte)j);
+                    enc[index] = (byte)(enc[index] ^ i);
+                    enc[index] = (byte)(enc[index] + (byte)j);
                 }
 
-                return Convert.ToBase64String(dec);
+                return Convert.ToBase64String(enc);
             }
             catch
             {
