@@ -84,7 +84,7 @@ public class AdsManager : MonoBehaviour
     public void Reward()
     {
         PlayerData.instance.cData.adsCount++;
-        switch ((int)CurrentReward)
+        switch (CurrentReward)
         {
             case 0:
                 PopupManager.instance.ClosePopup();

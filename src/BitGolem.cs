@@ -191,7 +191,7 @@ public class BitGolem : MonoBehaviour
                 if (PlayerData.instance.cData.hStage + 1 < PlayerData.instance.cData.stage)
                 {
                     PlayerData.instance.cData.hStage = PlayerData.instance.cData.stage - 1;
-                    GPGSManager.instance.SetRanking((int) PlayerData.instance.cData.hStage);
+                    GPGSManager.instance.SetRanking(PlayerData.instance.cData.hStage);
                 }
 
                 StopCoroutine("TimeLimit");

@@ -159,7 +159,7 @@ public class Character : MonoBehaviour
         ChangeActive(false);
 
         transform.GetChild(5).GetChild(1).GetComponent<Image>().sprite =
-            AttackSprite[(int) PlayerData.instance.cData.customize[0].equip * 4 + nowNum]; //이펙트 애니메이션
+            AttackSprite[PlayerData.instance.cData.customize[0].equip * 4 + nowNum]; //이펙트 애니메이션
 
         if (nowNum < 3) nowNum += 1;
         else nowNum = 0;

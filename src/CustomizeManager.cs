@@ -137,12 +137,12 @@ public class CustomizeManager : MonoBehaviour
         double a = 0, b = 0;
         PlayerData.instance.cData.mainLevel += 1;
         PlayManager.instance.SetClickDamage(false);
-        a = (double)PlayManager.instance.tapDamage;
+        a = PlayManager.instance.tapDamage;
         // The level must be put back and damage recomputed before returning, or the preview would
         // leave mainLevel one higher and tapDamage holding the inflated value.
         PlayerData.instance.cData.mainLevel -= 1;
         PlayManager.instance.SetClickDamage(false);
-        b = (double)PlayManager.instance.tapDamage;
+        b = PlayManager.instance.tapDamage;
         return a - b;
     }
     
@@ -338,12 +338,12 @@ public class CustomizeManager : MonoBehaviour
             Preview_Background();
         }
 
-        // Only shows the equipped marker when the equipped index is owned; equip is cast to int
-        // and used directly as an index into isGet and customize_obj.
-        if(PlayerData.instance.cData.customize[num].isGet[(int)PlayerData.instance.cData.customize[num].equip] == true)
+        // Only shows the equipped marker when the equipped index is owned; equip is used
+        // directly as an index into isGet and customize_obj.
+        if(PlayerData.instance.cData.customize[num].isGet[PlayerData.instance.cData.customize[num].equip] == true)
         {
             equipSprite.SetActive(true);
-            equipSprite.transform.SetParent(list[num].customize_obj[(int)PlayerData.instance.cData.customize[num].equip].transform);
+            equipSprite.transform.SetParent(list[num].customize_obj[PlayerData.instance.cData.customize[num].equip].transform);
             // The marker is re-parented under the equipped slot, so its anchored position is
             // relative to that slot.
             equipSprite.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.7f, -58.4f);
@@ -582,14 +582,14 @@ public class CustomizeManager : MonoBehaviour
             // update no image here.
             if(i == 0)
             {
-                equip_image[0].sprite = list[0].customize_sprite[(int)PlayerData.instance.cData.customize[i].equip];
+                equip_image[0].sprite = list[0].customize_sprite[PlayerData.instance.cData.customize[i].equip];
             }
             else if(i > 7)
             {
                 if(PlayerData.instance.cData.customize[i].equip != 0)
                 {
                     equip_image[i - 7].gameObject.SetActive(true);
-                    equip_image[i - 7].sprite = list[i].customize_sprite[(int)PlayerData.instance.cData.customize[i].equip];
+                    equip_image[i - 7].sprite = list[i].customize_sprite[PlayerData.instance.cData.customize[i].equip];
                 }
                 else if(i < 14)
                 {
@@ -597,7 +597,7 @@ public class CustomizeManager : MonoBehaviour
                 }
                 else
                 {
-                    equip_image[i - 7].sprite = list[i].customize_sprite[(int)PlayerData.instance.cData.customize[i].equip];
+                    equip_image[i - 7].sprite = list[i].customize_sprite[PlayerData.instance.cData.customize[i].equip];
                 }
             }
         }

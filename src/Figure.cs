@@ -54,8 +54,7 @@ public class Figure : MonoBehaviour
 
     public void ShotMissile()
     {
-        GameObject tempMissile = null;
-        tempMissile = GetMissile();
+        GameObject tempMissile = GetMissile();
         int ranPoint = Random.Range(0, LighteningManager.instance.hitPoint.Length);
         Vector3 tempPosition = LighteningManager.instance.hitPoint[ranPoint].transform.position;
 

@@ -434,7 +434,7 @@ public class FigureManager : MonoBehaviour {
         if (PlayerData.instance.cData.upgrade[num] < 1000) {
             tempInt2 = 1000 - PlayerData.instance.cData.upgrade[num];
             if (tempInt2 < 10) {
-                tempInt = (int)tempInt2;
+                tempInt = tempInt2;
             }
         }
 
@@ -477,7 +477,7 @@ public class FigureManager : MonoBehaviour {
         if (PlayerData.instance.cData.upgrade[num] < 1000) {
             tempInt2 = 1000 - PlayerData.instance.cData.upgrade[num];
             if (tempInt2 < 100) {
-                tempInt = (int)tempInt2;
+                tempInt = tempInt2;
             }
         }
 

@@ -77,7 +77,7 @@ public class FigurePartsManager : MonoBehaviour {
         // Progress toward the next level is pieces over 2^level; at level 10 the bar is shown full
         // instead.
         parts[a].transform.GetChild(1).GetChild(0).GetComponent<Image>().fillAmount = (float)PlayerData.instance.cData.parts[a].partPiece / (float)System.Math.Pow(2, PlayerData.instance.cData.parts[a].partLevel);
-        parts[a].transform.GetChild(1).GetChild(1).GetComponent<Text>().text = string.Format("{0}/{1}", PlayerData.instance.cData.parts[a].partPiece, System.Math.Pow(2, (double)PlayerData.instance.cData.parts[a].partLevel));
+        parts[a].transform.GetChild(1).GetChild(1).GetComponent<Text>().text = string.Format("{0}/{1}", PlayerData.instance.cData.parts[a].partPiece, System.Math.Pow(2, PlayerData.instance.cData.parts[a].partLevel));
       }
     }
 

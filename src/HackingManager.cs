@@ -173,7 +173,7 @@ public class HackingManager : MonoBehaviour
         {
             // A piece can only be placed if that spot is empty and at least one piece is owned;
             // otherwise the tap does nothing.
-            if (!PlayerData.instance.cData.customizingPuzzle[currentNum].piece[num] && PlayerData.instance.cData.cPiece>(ProtectedInt)0)
+            if (!PlayerData.instance.cData.customizingPuzzle[currentNum].piece[num] && PlayerData.instance.cData.cPiece>0)
             {
                 SoundManager.instance.PlaySound(9);
                 PlayerData.instance.cData.customizingPuzzle[currentNum].piece[num] = true;
@@ -208,7 +208,7 @@ public class HackingManager : MonoBehaviour
         }
         else if (currentTab == 1)
         {
-            if (!PlayerData.instance.cData.figurePuzzle[currentNum].piece[num] && PlayerData.instance.cData.fPiece > (ProtectedInt)0)
+            if (!PlayerData.instance.cData.figurePuzzle[currentNum].piece[num] && PlayerData.instance.cData.fPiece > 0)
             {
                 SoundManager.instance.PlaySound(9);
                 PlayerData.instance.cData.figurePuzzle[currentNum].piece[num] = true;
@@ -377,11 +377,9 @@ public class HackingManager : MonoBehaviour
     //완료에 필요한 캠 결정
     int ReturnCompleteGam(int num)
     {
-        int returnGam = 0;
         // Cost scales with remaining seconds at 0.011 per second, rounded up: 3600 s left gives
         // ceil(39.6) = 40, and any nonzero time costs at least 1.
-        returnGam = (int)Mathf.Ceil(PlayerData.instance.cData.hackingQuestData[num].questTime * 0.011f);
-        return returnGam;
+        return (int)Mathf.Ceil(PlayerData.instance.cData.hackingQuestData[num].questTime * 0.011f);
     }
 
     IEnumerator WaitReadyButton(Button button)
@@ -463,11 +461,11 @@ public class HackingManager : MonoBehaviour
         SoundManager.instance.PlaySound(9);
 
         // 43200 seconds is a 12 hour cooldown before the next free refresh.
-        PlayerData.instance.cData.timeList.freeRefreshTime = (ProtectedInt)43200;
+        PlayerData.instance.cData.timeList.freeRefreshTime = 43200;
         freeRefreshButton.transform.GetChild(1).GetComponent<Text>().text =String.Format("{0:00}:{1:00}:{2:00}",
-                (int)PlayerData.instance.cData.timeList.freeRefreshTime / 3600,
-                ((int)PlayerData.instance.cData.timeList.freeRefreshTime % 3600) / 60,
-                ((int)PlayerData.instance.cData.timeList.freeRefreshTime % 3600) % 60
+                PlayerData.instance.cData.timeList.freeRefreshTime / 3600,
+                (PlayerData.instance.cData.timeList.freeRefreshTime % 3600) / 60,
+                (PlayerData.instance.cData.timeList.freeRefreshTime % 3600) % 60
                 );        
         UIManager.instance.ButtonInteractable2(freeRefreshButton, freeRefreshButton.transform.GetChild(0).gameObject, false, new Color32(252, 193, 78, 255), new Color32(141, 94, 4, 255));
 

@@ -102,14 +102,13 @@ public class PlayManager : MonoBehaviour
     {
         int[] remainCoolTime = new int[5];
         int timeSum = 0;
-        int val = 0;
         int[] remainTime =
         {
-            (int)PlayerData.instance.cData.timeList.skill1Time,
-            (int)PlayerData.instance.cData.timeList.skill2Time,
-            (int)PlayerData.instance.cData.timeList.skill3Time,
-            (int)PlayerData.instance.cData.timeList.skill4Time,
-            (int)PlayerData.instance.cData.timeList.skill5Time
+            PlayerData.instance.cData.timeList.skill1Time,
+            PlayerData.instance.cData.timeList.skill2Time,
+            PlayerData.instance.cData.timeList.skill3Time,
+            PlayerData.instance.cData.timeList.skill4Time,
+            PlayerData.instance.cData.timeList.skill5Time
         };
 
         for (int i = 0; i < 5; i++)
@@ -137,8 +136,7 @@ public class PlayManager : MonoBehaviour
         // Sums the remaining cooldown of all five skills and charges 1.5 gems per minute, rounded
         // up; for example 100 s plus 50 s gives 150/60*1.5 = 3.75, so 4 gems. With nothing left on
         // cooldown the price is 0.
-        val = (int)Mathf.Ceil((timeSum / 60f) * 1.5f); // 소수점 올림
-        return val;
+        return (int)Mathf.Ceil((timeSum / 60f) * 1.5f); // 소수점 올림
     }
 
     public void SkillReset(int num)
@@ -299,7 +297,6 @@ public class PlayManager : MonoBehaviour
     public double FigureDamage(int num,int i=0)	
     {
         double effectNumber = 0;	
-        double cVal = 0; 		
         double levelFactor = 0;			
         if (PlayerData.instance.cData.upgrade[num] < 1001)
         {
@@ -308,8 +305,7 @@ public class PlayManager : MonoBehaviour
             // that was never bought deals no damage.
             effectNumber = Math.Max(Math.Pow(0.904, (PlayerData.instance.cData.upgrade[num] - 1)) * Math.Pow(1 - 0.019 * Math.Min(num + 1,15), (num+1)), Math.Pow(10, -308));
             levelFactor = Math.Pow(1.075, PlayerData.instance.cData.upgrade[num]) - 1;
-            cVal = effectNumber* levelFactor* FigureCostMultiply(num)/0.75;
-            return cVal;
+            return effectNumber* levelFactor* FigureCostMultiply(num)/0.75;
 
         }
         else
@@ -318,8 +314,7 @@ public class PlayManager : MonoBehaviour
             // steeper index penalty is used.
             effectNumber = Math.Max(Math.Pow(0.904, (PlayerData.instance.cData.upgrade[num]-1001)) * Math.Pow(0.715, (num+1+33)), Math.Pow(10, -308));
             levelFactor = Math.Pow(1.075, (PlayerData.instance.cData.upgrade[num]-1000)) - 1;
-            cVal = effectNumber* levelFactor*FigureCostMultiply(num)/0.75;
-            return cVal;
+            return effectNumber* levelFactor*FigureCostMultiply(num)/0.75;
         }
         
     }
@@ -382,8 +377,7 @@ public class PlayManager : MonoBehaviour
         // Offline time is capped at 259200 s (72 h). Earnings are based on how many kills per
         // second figure damage allows, plus 0.5 s per kill. If figuresDamage is zero, the division
         // yields infinity and the gold is 0.
-        double val = allGold* gGold * ShopBaseGold() * Math.Min(sec, 259200) / (BitGolem.instance.GolemHp() / figuresDamage + 0.5) * offlineGold;
-        return val;
+        return allGold* gGold * ShopBaseGold() * Math.Min(sec, 259200) / (BitGolem.instance.GolemHp() / figuresDamage + 0.5) * offlineGold;
     }
 
     public double FormatHammer()
@@ -776,9 +770,9 @@ public class PlayManager : MonoBehaviour
         for (int i = 0; i < PlayerData.instance.cData.customize.Count; i++)
         {
             // An option applies only when the equipped index is one the player owns.
-            if (PlayerData.instance.cData.customize[i].isGet[(int)PlayerData.instance.cData.customize[i].equip] == true) //착용중인거 가져왔나
+            if (PlayerData.instance.cData.customize[i].isGet[PlayerData.instance.cData.customize[i].equip] == true) //착용중인거 가져왔나
             {
-                    switch (CustomizeManager.instance.list[i].customize_option[(int)PlayerData.instance.cData.customize[i].equip].skill)
+                    switch (CustomizeManager.instance.list[i].customize_option[PlayerData.instance.cData.customize[i].equip].skill)
                     {
                         case CustomizeSkill.전체데미지:
                             allValue += CustomizeHighValue(i);

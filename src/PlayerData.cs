@@ -660,7 +660,7 @@ public class PlayerData : MonoBehaviour
 			gapTimeEla = ElapsedTime() - cData.timeList.exitElapsedTime;
 			if (gapTimeEla > 0)
 			{
-				if ((float)gapTimeEla / (float)gapTime.TotalSeconds < 500 || (float)gapTimeEla / (float)gapTime.TotalSeconds > 1500)
+				if (gapTimeEla / (float)gapTime.TotalSeconds < 500 || gapTimeEla / (float)gapTime.TotalSeconds > 1500)
 				{
 					return;
 				}

@@ -92,7 +92,7 @@ public class QuestManager : MonoBehaviour
         }
         SoundManager.instance.PlaySound(5, 1);
         UIManager.instance.ButtonEffect(quest[num].transform.GetChild(3).gameObject);
-        PlayerData.instance.AddGam((int)list[num].reward[PlayerData.instance.cData.quest[num].level]);
+        PlayerData.instance.AddGam(list[num].reward[PlayerData.instance.cData.quest[num].level]);
         PlayerData.instance.cData.quest[num].level++;
         SetQuest();
     }

@@ -221,12 +221,12 @@ namespace ObraTix
         /// </summary>
         public static bool operator ==(ProtectedVector2 val1, object val2)
         {
-            return val1.Equals((object)val2);
+            return val1.Equals(val2);
         }
 
         public static bool operator !=(ProtectedVector2 val1, object val2)
         {
-            return !val1.Equals((object)val2);
+            return !val1.Equals(val2);
         }
         #endregion
 

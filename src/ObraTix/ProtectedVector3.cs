@@ -217,12 +217,12 @@ namespace ObraTix
 
         public static bool operator ==(ProtectedVector3 val1, object val2)
         {
-            return val1.Equals((object)val2);
+            return val1.Equals(val2);
         }
 
         public static bool operator !=(ProtectedVector3 val1, object val2)
         {
-            return !val1.Equals((object)val2);
+            return !val1.Equals(val2);
         }
         #endregion
 

@@ -270,11 +270,9 @@ namespace ObraTix
                 return null;
             }
 
-            AssetBundle _bundle = null;
-
             // LoadFromMemory returns null if the bytes are not a valid bundle, so null can also
             // mean a bad key.
-            _bundle = AssetBundle.LoadFromMemory(_bb);
+            AssetBundle _bundle = AssetBundle.LoadFromMemory(_bb);
 
             return _bundle;
         }
@@ -299,9 +297,7 @@ namespace ObraTix
                 return null;
             }
 
-            AssetBundle _bundle = null;
-
-            _bundle = AssetBundle.LoadFromMemory(_bb);
+            AssetBundle _bundle = AssetBundle.LoadFromMemory(_bb);
 
             if (_bundle == null) return null;
 
