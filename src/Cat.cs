@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Bonus creature that walks a fixed path while flipping between two sprites; tapping it opens
-/// popup 20.
+/// the cat event popup.
 /// </summary>
 public class Cat : MonoBehaviour
 {
@@ -46,7 +46,7 @@ public class Cat : MonoBehaviour
 
     public void Cat_Click()
     {
-        PopupManager.instance.OpenPopup(20);
+        PopupManager.instance.OpenPopup((int) _UIData._Popup.EventCat);
     }
 
     private void Cat_Move()

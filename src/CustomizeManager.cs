@@ -569,9 +569,9 @@ public class CustomizeManager : MonoBehaviour
 
     public void EquipCustomize()
     {
-        // The selection is saved as equipped only while popup window 7 is open. Otherwise this
+        // The selection is saved as equipped only while the customize popup is open. Otherwise this
         // call only re-applies the saved equips, as InitCase does.
-        if(PopupManager.instance.popupWindow[7].activeSelf)
+        if(PopupManager.instance.popupWindow[(int) _UIData._Popup.Customize].activeSelf)
         {
             PlayerData.instance.cData.customize[currentTab].equip = currentNum[currentTab];
         }

@@ -122,10 +122,10 @@ public class FigurePartsManager : MonoBehaviour {
     else {
       temp = ScriptLocalization.Get("Script_022");
     }
-    PopupManager.instance.popupWindow[25].transform.GetChild(0).GetChild(1).GetComponent<Image>().sprite = figureSprite[num];
-    PopupManager.instance.popupWindow[25].transform.GetChild(0).GetChild(2).GetComponent<Image>().sprite = partsSprite[num];
-    PopupManager.instance.popupWindow[25].transform.GetChild(0).GetChild(3).GetComponent<Text>().text = ScriptLocalization.Get("피규어_" + num) + ScriptLocalization.Get("Script_064") + "\n" + string.Format(ScriptLocalization.Get("Script_074") + ": <color=#FF0000FF>+{0}</color>", PlayerData.instance.cData.parts[num].partLevel) + "\n" + temp;
-    PopupManager.instance.OpenPopup(25);
+    PopupManager.instance.popupWindow[(int) _UIData._Popup.PartDetail].transform.GetChild(0).GetChild(1).GetComponent<Image>().sprite = figureSprite[num];
+    PopupManager.instance.popupWindow[(int) _UIData._Popup.PartDetail].transform.GetChild(0).GetChild(2).GetComponent<Image>().sprite = partsSprite[num];
+    PopupManager.instance.popupWindow[(int) _UIData._Popup.PartDetail].transform.GetChild(0).GetChild(3).GetComponent<Text>().text = ScriptLocalization.Get("피규어_" + num) + ScriptLocalization.Get("Script_064") + "\n" + string.Format(ScriptLocalization.Get("Script_074") + ": <color=#FF0000FF>+{0}</color>", PlayerData.instance.cData.parts[num].partLevel) + "\n" + temp;
+    PopupManager.instance.OpenPopup((int) _UIData._Popup.PartDetail);
   }
 
   //상점내 피규어 파츠 레벨 확인용, 업글량 체크
@@ -220,7 +220,7 @@ public class FigurePartsManager : MonoBehaviour {
       getPartsScrollRect.enabled = true;
     }
     else {
-      PopupManager.instance.OpenPopup(5);
+      PopupManager.instance.OpenPopup((int) _UIData._Popup.Shop);
       shine.SetActive(false);
     }
     ClosePopup();
@@ -280,7 +280,7 @@ public class FigurePartsManager : MonoBehaviour {
     }
     //겜이 충분하지 않는경우 팝업 띄움.
     else if (!PlayerData.instance.MinusGam(50)) {
-      PopupManager.instance.OpenPopup(5);
+      PopupManager.instance.OpenPopup((int) _UIData._Popup.Shop);
       return;
     }
     UIManager.instance.ButtonEffect(gam100GetButton);
@@ -301,7 +301,7 @@ public class FigurePartsManager : MonoBehaviour {
       PlayerData.instance.cData.rPartFree--;
     }
     else if (!PlayerData.instance.MinusGam(500)) {
-      PopupManager.instance.OpenPopup(5);
+      PopupManager.instance.OpenPopup((int) _UIData._Popup.Shop);
       return;
     }
     UIManager.instance.ButtonEffect(gam1000GetButton);

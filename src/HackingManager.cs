@@ -126,14 +126,14 @@ public class HackingManager : MonoBehaviour
                     pieceObj[i].transform.GetChild(0).GetComponent<Button>().interactable = true;
                 }
             }
-            // Child 0 of popup 31 is the completed marker shown over a finished puzzle.
+            // Child 0 of the puzzle popup is the completed marker shown over a finished puzzle.
             if (PlayerData.instance.cData.customizingPuzzle[currentNum].isComplete)
             {
-                PopupManager.instance.popupWindow[31].transform.GetChild(0).gameObject.SetActive(true);
+                PopupManager.instance.popupWindow[(int) _UIData._Popup.Puzzle].transform.GetChild(0).gameObject.SetActive(true);
             }
             else
             {
-                PopupManager.instance.popupWindow[31].transform.GetChild(0).gameObject.SetActive(false);
+                PopupManager.instance.popupWindow[(int) _UIData._Popup.Puzzle].transform.GetChild(0).gameObject.SetActive(false);
             }
         }
         else if (currentTab == 1)
@@ -156,14 +156,14 @@ public class HackingManager : MonoBehaviour
             }
             if (PlayerData.instance.cData.figurePuzzle[currentNum].isComplete)
             {
-                PopupManager.instance.popupWindow[31].transform.GetChild(0).gameObject.SetActive(true);
+                PopupManager.instance.popupWindow[(int) _UIData._Popup.Puzzle].transform.GetChild(0).gameObject.SetActive(true);
             }
             else
             {
-                PopupManager.instance.popupWindow[31].transform.GetChild(0).gameObject.SetActive(false);
+                PopupManager.instance.popupWindow[(int) _UIData._Popup.Puzzle].transform.GetChild(0).gameObject.SetActive(false);
             }
         }
-        PopupManager.instance.OpenPopup(31);
+        PopupManager.instance.OpenPopup((int) _UIData._Popup.Puzzle);
     }
 
     public void SetPuzzlePiece(int num)
@@ -408,8 +408,8 @@ public class HackingManager : MonoBehaviour
     //완료 버튼
     public void GamComplete(int num)
     {
-        // Finishing instantly only changes flags when MinusGam succeeds; otherwise popup 5 opens
-        // and the slot stays as it was.
+        // Finishing instantly only changes flags when MinusGam succeeds; otherwise the shop popup
+        // opens and the slot stays as it was.
         if (PlayerData.instance.MinusGam(ReturnCompleteGam(num)))
         {
             SoundManager.instance.PlaySound(9);
@@ -419,7 +419,7 @@ public class HackingManager : MonoBehaviour
         }
         else
         {
-            PopupManager.instance.OpenPopup(5);
+            PopupManager.instance.OpenPopup((int) _UIData._Popup.Shop);
         }
         SetHackingQuest();
     }
@@ -482,7 +482,7 @@ public class HackingManager : MonoBehaviour
         }
         else
         {
-            PopupManager.instance.OpenPopup(5);
+            PopupManager.instance.OpenPopup((int) _UIData._Popup.Shop);
         }
     }
 

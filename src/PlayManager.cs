@@ -152,8 +152,8 @@ public class PlayManager : MonoBehaviour
         }
         else
         {
-            PopupManager.instance.popupWindow[2].SetActive(false); //팝업창 끄기
-            PopupManager.instance.OpenPopup(5);
+            PopupManager.instance.popupWindow[(int) _UIData._Popup.PCOption].SetActive(false); //팝업창 끄기
+            PopupManager.instance.OpenPopup((int) _UIData._Popup.Shop);
             ShopManager.instance.SelectTab(0);
         }
     }
@@ -869,15 +869,15 @@ public class PlayManager : MonoBehaviour
         if (benchMark)
         {
             PlayerData.instance.cData.isBenchMark2 = true;
-            PopupManager.instance.popupWindow[33].transform.GetChild(0).gameObject.SetActive(false);
-            PopupManager.instance.popupWindow[33].transform.GetChild(1).gameObject.SetActive(true);
-            PopupManager.instance.popupWindow[33].transform.GetChild(1).GetChild(0).gameObject.SetActive(true);
+            PopupManager.instance.popupWindow[(int) _UIData._Popup.CheckMidEnd].transform.GetChild(0).gameObject.SetActive(false);
+            PopupManager.instance.popupWindow[(int) _UIData._Popup.CheckMidEnd].transform.GetChild(1).gameObject.SetActive(true);
+            PopupManager.instance.popupWindow[(int) _UIData._Popup.CheckMidEnd].transform.GetChild(1).GetChild(0).gameObject.SetActive(true);
         }
         else
         {
-            PopupManager.instance.popupWindow[22].transform.GetChild(0).gameObject.SetActive(false); //벤치마크 아닐때 꺼야하는 UI
-            PopupManager.instance.popupWindow[22].transform.GetChild(1).gameObject.SetActive(true);
-            PopupManager.instance.popupWindow[22].transform.GetChild(1).GetChild(0).gameObject.SetActive(true);
+            PopupManager.instance.popupWindow[(int) _UIData._Popup.GameOver].transform.GetChild(0).gameObject.SetActive(false); //벤치마크 아닐때 꺼야하는 UI
+            PopupManager.instance.popupWindow[(int) _UIData._Popup.GameOver].transform.GetChild(1).gameObject.SetActive(true);
+            PopupManager.instance.popupWindow[(int) _UIData._Popup.GameOver].transform.GetChild(1).GetChild(0).gameObject.SetActive(true);
         }
         
         PlayerData.instance.offlineCoinBox.SetActive(false);

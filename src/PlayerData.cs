@@ -794,7 +794,7 @@ public class PlayerData : MonoBehaviour
 					}
 				}
 
-				if (PopupManager.instance.popupWindow[29].activeSelf)
+				if (PopupManager.instance.popupWindow[(int) _UIData._Popup.HackingQuest].activeSelf)
 				{
 					HackingManager.instance.SetHackingQuest();
 				}
@@ -849,20 +849,20 @@ public class PlayerData : MonoBehaviour
 					LighteningManager.instance.upgradeButton.transform.GetChild(0).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_004");
 					LighteningManager.instance.timeText.text
 						= string.Format("{0:00}:{1:00}:{2:00}", cData.timeList.autoUpgradeTime / 3600, (cData.timeList.autoUpgradeTime % 3600) / 60, (cData.timeList.autoUpgradeTime % 3600) % 60);
-					PopupManager.instance.popupWindow[26].transform.GetChild(0).GetChild(8).GetChild(1).GetComponent<Text>().text
+					PopupManager.instance.popupWindow[(int) _UIData._Popup.AdsOption].transform.GetChild(0).GetChild(8).GetChild(1).GetComponent<Text>().text
 						= string.Format("{0:00}:{1:00}:{2:00}", cData.timeList.autoUpgradeTime / 3600, (cData.timeList.autoUpgradeTime % 3600) / 60, (cData.timeList.autoUpgradeTime % 3600) % 60);
 				}
 				else
 				{
 					LighteningManager.instance.timeText.text = I2.Loc.ScriptLocalization.Get("Script_006");
 					LighteningManager.instance.upgradeButton.transform.GetChild(0).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_005");
-					PopupManager.instance.popupWindow[26].transform.GetChild(0).GetChild(8).GetChild(1).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_007");
+					PopupManager.instance.popupWindow[(int) _UIData._Popup.AdsOption].transform.GetChild(0).GetChild(8).GetChild(1).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_007");
 				}
 
 				tempTime -= 1;
 			}
 			//상점 가젬갯수 새로고침
-			PopupManager.instance.popupWindow[2].transform.GetChild(0).GetChild(3).GetChild(0).GetComponent<Text>().text = PlayManager.instance.ResetGam().ToString();
+			PopupManager.instance.popupWindow[(int) _UIData._Popup.PCOption].transform.GetChild(0).GetChild(3).GetChild(0).GetComponent<Text>().text = PlayManager.instance.ResetGam().ToString();
 			UIManager.instance.SkillTextRefresh();    //스킬 지속시간 표시
 
 			yield return null;

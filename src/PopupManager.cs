@@ -120,7 +120,7 @@ public class PopupManager : MonoBehaviour
 
     public void OpenGamShop()
     {
-        PopupTwin(popupWindow[5], dtween : false);
+        PopupTwin(popupWindow[(int) _UIData._Popup.Shop], dtween : false);
     }
 
     public void OpenHacking()
@@ -138,54 +138,54 @@ public class PopupManager : MonoBehaviour
         if (mute == false)
             SoundManager.instance.PlaySound((int) SoundManager.SOUND.POPUP);
         // Index 9 is the shared message popup; its text must sit at child 0 of child 0.
-        popupWindow[9].transform.GetChild(0).GetChild(0).GetComponent<Text>().text = text;
-        PopupTwin(popupWindow[9]);
+        popupWindow[(int) _UIData._Popup.Message].transform.GetChild(0).GetChild(0).GetComponent<Text>().text = text;
+        PopupTwin(popupWindow[(int) _UIData._Popup.Message]);
     }
 
     /// <summary>
-    /// Adds gam and unlocks the case and poster first, then shows popup 18 and saves. An openCase
-    /// or openPoster of 0 or less unlocks nothing and hides that row.
+    /// Adds gam and unlocks the case and poster first, then shows the reward popup and saves. An
+    /// openCase or openPoster of 0 or less unlocks nothing and hides that row.
     /// </summary>
     public void RewardPopup(int gam, int openCase, int openPoster)
     {
         PlayerData.instance.AddGam(gam);
-        popupWindow[18].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_025") + " " + gam;
+        popupWindow[(int) _UIData._Popup.Reward].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_025") + " " + gam;
 
         if (openCase > 0)
         {
             PlayerData.instance.cData.customize[0].isGet[openCase] = true;
-            popupWindow[18].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(1).gameObject.SetActive(true);
+            popupWindow[(int) _UIData._Popup.Reward].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(1).gameObject.SetActive(true);
         }
         else
         {
-            popupWindow[18].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(1).gameObject.SetActive(false);
+            popupWindow[(int) _UIData._Popup.Reward].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(1).gameObject.SetActive(false);
         }
 
         if (openPoster > 0)
         {
             PlayerData.instance.cData.customize[13].isGet[openPoster] = true;
-            popupWindow[18].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).gameObject.SetActive(true);
+            popupWindow[(int) _UIData._Popup.Reward].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).gameObject.SetActive(true);
             // Only poster values 1 and 2 set the sprite and caption; any other positive value
             // shows the row with whatever it showed before.
             if (openPoster == 1)
             {
-                popupWindow[18].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).GetChild(1).GetComponent<Image>().sprite = CustomizeManager.instance.list[13].customize_sprite[openPoster];
-                popupWindow[18].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).GetChild(2).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_026");
+                popupWindow[(int) _UIData._Popup.Reward].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).GetChild(1).GetComponent<Image>().sprite = CustomizeManager.instance.list[13].customize_sprite[openPoster];
+                popupWindow[(int) _UIData._Popup.Reward].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).GetChild(2).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_026");
             }
             else if (openPoster == 2)
             {
-                popupWindow[18].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).GetChild(1).GetComponent<Image>().sprite = CustomizeManager.instance.list[13].customize_sprite[openPoster];
-                popupWindow[18].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).GetChild(2).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_027");
+                popupWindow[(int) _UIData._Popup.Reward].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).GetChild(1).GetComponent<Image>().sprite = CustomizeManager.instance.list[13].customize_sprite[openPoster];
+                popupWindow[(int) _UIData._Popup.Reward].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).GetChild(2).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_027");
             }
         }
         else
         {
-            popupWindow[18].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).gameObject.SetActive(false);
+            popupWindow[(int) _UIData._Popup.Reward].transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(2).gameObject.SetActive(false);
         }
         // Every other popup is closed first, so the reward popup is the only one open and openNum
         // goes from 0 to 1.
         ClosePopupAll();
-        OpenPopup(18);
+        OpenPopup((int) _UIData._Popup.Reward);
         PlayerData.instance.SaveData();
     }
 
@@ -502,9 +502,9 @@ public class PopupManager : MonoBehaviour
 
 
         //메시지 팝업이 활성화 되면
-        if (popupWindow[9].activeSelf)
+        if (popupWindow[(int) _UIData._Popup.Message].activeSelf)
         {
-            popupWindow[9].SetActive(false);
+            popupWindow[(int) _UIData._Popup.Message].SetActive(false);
             openNum--;
             return;
         }
@@ -529,7 +529,7 @@ public class PopupManager : MonoBehaviour
 
 
         //요소들중 경고창문이 겹치면
-        if (popupWindow[(int) _UIData._Popup.Mailbox].activeSelf || popupWindow[9].activeSelf ||
+        if (popupWindow[(int) _UIData._Popup.Mailbox].activeSelf || popupWindow[(int) _UIData._Popup.Message].activeSelf ||
             RelicManager.instance.GetRelicWindow.activeSelf || popupWindow[(int) _UIData._Popup.SNS].activeSelf)
         {
             // Inside SNS, only the first open child window in this order closes; SNS closes only
@@ -552,7 +552,7 @@ public class PopupManager : MonoBehaviour
             // The mailbox, message and relic windows all close together, and openNum drops by one
             // even if more than one of them was open.
             popupWindow[(int) _UIData._Popup.Mailbox].SetActive(false);
-            popupWindow[9].SetActive(false);
+            popupWindow[(int) _UIData._Popup.Message].SetActive(false);
             RelicManager.instance.GetRelicWindow.SetActive(false);
             openNum--;
             return;

@@ -64,7 +64,7 @@ public class SettingManager : MonoBehaviour
     {
         if (PlayerData.instance.cData.language == null || PlayerData.instance.cData.language == string.Empty)
         {
-            PopupManager.instance.OpenPopup(34);
+            PopupManager.instance.OpenPopup((int) _UIData._Popup.Language);
         }
     }
 

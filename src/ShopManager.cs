@@ -35,9 +35,9 @@ public class ShopManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Only while popup 5 is open. The left arrow hides within 5 units of the left edge, and
+        // Only while the shop popup is open. The left arrow hides within 5 units of the left edge, and
         // the right arrow hides once the content passes its tab's end offset.
-        if (PopupManager.instance.popupWindow[5].activeSelf)
+        if (PopupManager.instance.popupWindow[(int) _UIData._Popup.Shop].activeSelf)
         {
             if (scrollRect.content == contents[0].GetComponent<RectTransform>())
             {
@@ -112,18 +112,18 @@ public class ShopManager : MonoBehaviour
     public void OpenAutoPetShop()
     {
         PopupManager.instance.ClosePopup();
-        PopupManager.instance.OpenPopup(5);
+        PopupManager.instance.OpenPopup((int) _UIData._Popup.Shop);
         SelectTab(1);
     }
 
     /// <summary>
-    /// Remembers which item confirm popup 11 is for, and BuyItem reads it later.
+    /// Remembers which item the buy confirmation popup is for, and BuyItem reads it later.
     /// </summary>
     public void BuyPopup(int num)
     {
         currentNum = num;
 
-        PopupManager.instance.OpenPopup(11);
+        PopupManager.instance.OpenPopup((int) _UIData._Popup.BuyConfirm);
     }
 
     public void BuyItem()
@@ -243,7 +243,7 @@ public class ShopManager : MonoBehaviour
         }
         else
         {
-            PopupManager.instance.popupWindow[11].SetActive(false);
+            PopupManager.instance.popupWindow[(int) _UIData._Popup.BuyConfirm].SetActive(false);
             SelectTab(0);
         }
     }
@@ -259,7 +259,7 @@ public class ShopManager : MonoBehaviour
         }
         else
         {
-            PopupManager.instance.popupWindow[11].SetActive(false);
+            PopupManager.instance.popupWindow[(int) _UIData._Popup.BuyConfirm].SetActive(false);
             SelectTab(0);
         }
     }
@@ -274,7 +274,7 @@ public class ShopManager : MonoBehaviour
         }
         else
         {
-            PopupManager.instance.popupWindow[11].SetActive(false);
+            PopupManager.instance.popupWindow[(int) _UIData._Popup.BuyConfirm].SetActive(false);
             SelectTab(0);
         }
     }

@@ -35,7 +35,7 @@ public class SoundManager : MonoBehaviour
         musicSource.Play();
     }
     /// <summary>
-    /// Does nothing when sound is muted. While the loading window is open, only clip 7 is still
+    /// Does nothing when sound is muted. While the loading window is open, only START is still
     /// played.
     /// </summary>
     public void PlaySound(int num,float scale =1)
@@ -44,7 +44,7 @@ public class SoundManager : MonoBehaviour
         {
             return;
         }
-        if (num != 7)
+        if (num != (int) SOUND.START)
         {
             if (PopupManager.instance.loadingWindow.activeSelf)
                 return;
