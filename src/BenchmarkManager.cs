@@ -197,7 +197,7 @@ public class BenchmarkManager : MonoBehaviour
             PlayerData.instance.AddGam(100);
             PlayerData.instance.cData.bPartFree++;
         }
-        PopupManager.instance.PopupMessage(string.Format(I2.Loc.ScriptLocalization.Get("Script_056"), rank),false);
+        PopupManager.instance.PopupMessage(string.Format(ScriptLocalization.Get("Script_056"), rank),false);
         PlayManager.instance.SetClickDamage(true);
     }
 

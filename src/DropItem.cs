@@ -36,7 +36,7 @@ public class DropItem : MonoBehaviour
     {
         isUse = false;
         // Kills tweens left from the previous use before new ones start on reuse.
-        ShortcutExtensions.DOKill(transform);
+        transform.DOKill();
         switch (type)
         {
             case ItemType.coin:
@@ -97,14 +97,14 @@ public class DropItem : MonoBehaviour
                 // Resets the counter's scale before the punch so repeated pickups don't compound
                 // it.
                 coinTransform.localScale = new Vector3(1, 1, 1);
-                ShortcutExtensions.DOKill(coinTransform);
+                coinTransform.DOKill();
                 coinTransform.DOPunchScale(new Vector3(0.1f, 0.1f, 0.1f), 0.1f, 10, 1);
                 PlayerData.instance.AddCoin(value);
             }
             else if (type == ItemType.gam)
             {
                 gamTransform.localScale = new Vector3(1, 1, 1);
-                ShortcutExtensions.DOKill(gamTransform);
+                gamTransform.DOKill();
                 gamTransform.DOPunchScale(new Vector3(0.1f, 0.1f, 0.1f), 0.5f, 10, 1);
                 // Gems are added as int, so any fractional value is dropped.
                 PlayerData.instance.AddGam((int)value);
@@ -112,7 +112,7 @@ public class DropItem : MonoBehaviour
             else if (type == ItemType.hammer)
             {
                 hammerTransform.localScale = new Vector3(1, 1, 1);
-                ShortcutExtensions.DOKill(hammerTransform);
+                hammerTransform.DOKill();
                 hammerTransform.DOPunchScale(new Vector3(0.1f, 0.1f, 0.1f), 0.5f, 10, 1);
 
                 PlayerData.instance.AddHammer(value);

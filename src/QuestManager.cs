@@ -49,8 +49,7 @@ public class QuestManager : MonoBehaviour
             {
                 quest[i].transform.GetChild(3).GetChild(2).GetComponent<Text>().text = list[i].reward[PlayerData.instance.cData.quest[i].level].ToString();
                 quest[i].transform.GetChild(3).GetChild(3).GetComponent<Text>().text = I2.Loc.ScriptLocalization.Get("Script_008");
-                // The division is done before the float cast. If the quest values are integral
-                // types, the bar only shows 0 or 1 rather than a partial fill.
+                // The division is done before the float cast.
                 quest[i].transform.GetChild(4).GetChild(0).GetComponent<Image>().fillAmount = (float)(PlayerData.instance.cData.quest[i].value / list[i].value[PlayerData.instance.cData.quest[i].level]);
                 quest[i].transform.GetChild(4).GetChild(1).GetComponent<Text>().text = UIManager.instance.ShowCoin(PlayerData.instance.cData.quest[i].value) + "/" + UIManager.instance.ShowCoin(list[i].value[PlayerData.instance.cData.quest[i].level]);
 

@@ -43,7 +43,7 @@ namespace ObraTix
         #region IDisposable
 
         /// <summary>
-        /// Clear memory of pocting variable
+        /// Clear memory of protected variable
         /// </summary>
         public void Dispose()
         {

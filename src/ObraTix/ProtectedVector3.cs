@@ -69,7 +69,7 @@ namespace ObraTix
         #region IDisposable
 
         /// <summary>
-        /// Clear memory of pocting variable
+        /// Clear memory of protected variable
         /// </summary>
         public void Dispose()
         {
@@ -281,7 +281,7 @@ namespace ObraTix
             [FieldOffset(0)]
             internal float Value;
             /// <summary>
-            ///  Safe access - float
+            /// Safe access - int
             /// </summary>
             [FieldOffset(0)]
             internal int I0;

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ObraTix
 {  
     /// <summary>
-    /// Protection - Read data (ResourcesDecrypt) from Resource folness
+    /// Protection - Read data (ResourcesDecrypt) from Resource folder
     /// </summary>
     class ResourcesDecrypt
     {
